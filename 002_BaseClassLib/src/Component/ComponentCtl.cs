@@ -1,0 +1,38 @@
+using System.Windows.Controls;
+
+namespace BaseClassLib.Component
+{
+    public class ComponentCtl
+    {
+        public static void SetComboBoxIndex(string str, ComboBox comboBox)
+        {
+            // An empty string leaves the current selection untouched.
+            if (str == string.Empty || str == "")
+                return;
+
+            for (var i = 0; i < comboBox.Items.Count; i++)
+            {
+                // Selects each item in turn; with no match the last item stays selected.
+                comboBox.SelectedIndex = i;
+                if (str == comboBox.SelectedItem.ToString())
+                    return;
+            }
+        }
+
+        public static void SetTextBoxText(string str, TextBox tb)
+        {
+            tb.Text = str;
+        }
+
+        public static void SetCheckBox(string str, CheckBox cb)
+        {
+            // Only "是" ticks the box; any other text clears it.
+            cb.IsChecked = str == "是" ? (bool?)true : false;
+        }
+
+        public static string GetCheckBox(CheckBox cb)
+        {
+            return cb.IsChecked == true ? "是" : "否";
+        }
+    }
+}
