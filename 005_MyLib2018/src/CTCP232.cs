@@ -7,8 +7,6 @@ using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using System.Threading;
 using System.Runtime;
-using MyLibCommPortBox2018;
-using MyCommSocket;
 
 using NPOI.HSSF.UserModel;
 using NPOI.HPSF;

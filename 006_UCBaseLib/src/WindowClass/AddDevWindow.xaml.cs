@@ -500,7 +500,7 @@ namespace UCBaseLib.WindowClass
                     if (flag)
                     {
                         logContentPart += " 成功！";
-                        _log4Class.PrintfLog(LogInfo.Info.ToString(), logContentPart);
+                        _log4Class.PrintfLog(LogInfo.INFO.ToString(), logContentPart);
                         GlobalVar.GetDeviceAllData();
                         WriteCfgFile();
                         MessageBox.Show(logContentPart);
@@ -513,7 +513,7 @@ namespace UCBaseLib.WindowClass
                     else
                     {
                         logContentPart += " 失败，可能已存在此节点名!";
-                        _log4Class.PrintfLog(LogInfo.Warnning.ToString(), logContentPart);
+                        _log4Class.PrintfLog(LogInfo.WARN.ToString(), logContentPart);
                         MessageBox.Show(logContentPart);
                     }
                 }
@@ -527,7 +527,7 @@ namespace UCBaseLib.WindowClass
                 if (flag)
                 {
                     logContentPart += " 信息成功！";
-                    _log4Class.PrintfLog(LogInfo.Info.ToString(), logContentPart);
+                    _log4Class.PrintfLog(LogInfo.INFO.ToString(), logContentPart);
                     GlobalVar.GetDeviceAllData();
                     WriteCfgFile();
                     MessageBox.Show(logContentPart);
@@ -536,7 +536,7 @@ namespace UCBaseLib.WindowClass
                 else
                 {
                     logContentPart += " 信息失败，可能已存在相同的设备名，或请检查输入是否有误!";
-                    _log4Class.PrintfLog(LogInfo.Warnning.ToString(), logContentPart);
+                    _log4Class.PrintfLog(LogInfo.WARN.ToString(), logContentPart);
                     MessageBox.Show(logContentPart);
                 }
             }
