@@ -25,7 +25,7 @@ namespace KP_IxOx_ConfigSoft
 
         #region 显示网卡
         /// <summary>
-        /// Virtual and VPN adapters are skipped, as are adapters without IPv4. Each remaining
+        /// Virtual adapters are skipped, as are adapters without IPv4. Each remaining
         /// adapter is listed with its first IPv4 address as "Description:IP".
         /// </summary>
         private void ShowNetCardInfo()
@@ -33,8 +33,7 @@ namespace KP_IxOx_ConfigSoft
             CReadNetCard.GetNetworkInterfaceMessage();
             foreach (NetCardInfo nci in CReadNetCard._nciList)
             {
-                if (nci.fCardType == NetCardType.VIRTURL.ToString()
-                    || nci.fCardType == NetCardType.VPN.ToString())
+                if (nci.fCardType == NetCardType.虚拟网卡.ToString())
                     continue;
                 if (nci.IPv4List.Count > 0)
                 {

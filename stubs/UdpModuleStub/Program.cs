@@ -83,6 +83,8 @@ namespace UdpModuleStub
             var modules = new List<Module>();
             Func<IPAddress, UdpClient> bind = a =>
             {
+                if (!IPAddress.IsLoopback(a))
+                    throw new ArgumentException("loopback addresses only: " + a);
                 if (!sockets.TryGetValue(a.ToString(), out UdpClient u))
                     sockets[a.ToString()] = u = new UdpClient(new IPEndPoint(a, port));
                 return u;
