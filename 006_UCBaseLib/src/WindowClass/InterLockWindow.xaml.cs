@@ -1,6 +1,5 @@
 using DCL;
 using DCL.DBTableCtl;
-using DCL.LogHelp;
 using DeviceInfoLib.DBTable;
 using DeviceInfoLib.DirEnum;
 using System;

@@ -1,8 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using UART6ED1055Data;
-using CanuseCode;
-using GlobalData;
 
 namespace UCLib.CommSet
 {

@@ -1,5 +1,4 @@
 using DCL;
-using DCL.AlarmCenter;
 using DCL.DBTableCtl;
 using DeviceInfoLib;
 using DeviceInfoLib.DBTable;

@@ -61,6 +61,7 @@ namespace DCL.DBTableCtl
 
     public class SysGroupControlsCtl : TableCtl<SysGroupControls>
     {
+        public List<SysGroupControls> QueryList(string filter = null) { return Select(filter); }
         /// <summary>组名已存在时为 false</summary>
         public bool InsertOneRow(SysGroupControls row) { return Insert(row); }
     }
