@@ -235,6 +235,12 @@ namespace MyLib2018
                 case enExeStatus.GETLINKSTATASK:
                     AskGetCmd(recCmd, "+PINGSTAT:", SetGetLinkStat);
                     break;
+                case enExeStatus.GETTIMESWASK:
+                    AskGetCmd(recCmd, "+TIMESW:", SetGetTimeSw);
+                    break;
+                case enExeStatus.GETTIMESW2ASK:
+                    AskGetCmd(recCmd, "+TIMESW:", SetGetTimeSw2);
+                    break;
                 case enExeStatus.SETDHCPASK:
                     AskSendSetCmd(recCmd);
                     Thread.Sleep(dlyTimems);//非常重要

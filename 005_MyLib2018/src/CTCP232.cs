@@ -369,6 +369,12 @@ namespace MyLib2018
                     // UHEARTDT and nothing more is sent.
                     AskGetCmd(recCmd, "+UHEARTDT:", SetGetUhearTDT);
                     break;
+                case enExeStatus.GETTIMESWASK:
+                    AskGetCmd(recCmd, "+TIMESW:", SetGetTimeSw);
+                    break;
+                case enExeStatus.GETTIMESW2ASK:
+                    AskGetCmd(recCmd, "+TIMESW:", SetGetTimeSw2);
+                    break;
                 //设置网关
                 case enExeStatus.SETDHCPASK:
                     // Set chain: each reply is logged, then after dlyTimems (250 ms) on the

@@ -222,6 +222,6 @@ namespace MyLib2018
         KPTimeSWConfigSoft = 1, // 时间开关配置
         UpgradeFirmware433Soft = 2,// 升级433固件程序
         NetMomitor = 3,         // 网络验证
-        KP_TCP = KPConfigSoft,  // TCP-KP 配置
+        KP_TCP = 4,             // TCP-KP 配置
     }
 }

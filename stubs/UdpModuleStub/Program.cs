@@ -16,9 +16,10 @@
 //   AT+RST -> OK;  unknown key or bad value -> ERROR.
 //   AT+AESKEY=1,<16-char key> turns encryption on with that key, AT+AESKEY=0 turns it off.
 //   AT+TIME=yyyy/MM/dd HH:mm:ss sets the module clock; AT+TIME=? gives "date time weekday(0-6)".
-// Encryption: a request starting with "BradaTra" is the rest AES-encrypted (005's AESHelper)
-// with the module's key and is answered encrypted (no prefix). A module with encryption on
-// answers only such requests made with its key; one with encryption off only plain requests.
+// Encryption: a request starting with "BradaTra" is the rest AES-encrypted with the module's key
+// (the module's own AES-128, ECB, PKCS7, the 16-character key as its UTF-8 bytes) and is answered
+// encrypted (no prefix). A module with encryption on answers only such requests made with its
+// key; one with encryption off only plain requests.
 // Output (stdout, one line each): "READY", "<MAC> RX <cmd>", "<MAC> SET <KEY>=<value>",
 // "<MAC> DEFAULT", "<MAC> RST", "<MAC> AES ON|OFF". Stop it by killing the process.
 using System;
@@ -26,9 +27,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using MyLib2018;
 
 namespace UdpModuleStub
 {
@@ -136,7 +137,7 @@ namespace UdpModuleStub
             {
                 byte[] cipher = new byte[data.Length - Prefix.Length];
                 Array.Copy(data, Prefix.Length, cipher, 0, cipher.Length);
-                try { frame = AESHelper.AESDecrypt2(cipher, key); }
+                try { frame = Encoding.UTF8.GetString(AesTransform(key, false, cipher)); }
                 catch (Exception) { return; }   // not made with this module's key
             }
             else
@@ -156,8 +157,22 @@ namespace UdpModuleStub
 
             string body = Execute(m, cmd);
             string reply = "<" + m.Mac + ">,<" + pcMac + ">," + body + "\r\n";
-            byte[] outBytes = encrypted ? AESHelper.AESEncrypt2(reply, key) : Encoding.UTF8.GetBytes(reply);
+            byte[] outBytes = Encoding.UTF8.GetBytes(reply);
+            if (encrypted)
+                outBytes = AesTransform(key, true, outBytes);
             m.Socket.Send(outBytes, outBytes.Length, remote);
+        }
+
+        static byte[] AesTransform(string key, bool encrypt, byte[] data)
+        {
+            using (Aes aes = Aes.Create())
+            {
+                aes.Key = Encoding.UTF8.GetBytes(key);
+                aes.Mode = CipherMode.ECB;
+                aes.Padding = PaddingMode.PKCS7;
+                using (ICryptoTransform t = encrypt ? aes.CreateEncryptor() : aes.CreateDecryptor())
+                    return t.TransformFinalBlock(data, 0, data.Length);
+            }
         }
 
         static string Execute(Module m, string cmd)

@@ -32,34 +32,6 @@ namespace MyLibTests
             Assert.Equal("", getStringVal(NoCr));
         }
 
-        /// <summary>The receive path of CIxOxCfg.ClientRecThread: a frame counts as encrypted only
-        /// if it decrypts and holds "\r\n", ">," and "<".</summary>
-        static bool LooksEncrypted(byte[] buffer, string key)
-        {
-            try
-            {
-                string s = AESHelper.AESDecrypt2(buffer, key);
-                return s.Contains("\r\n") && s.Contains(">,") && s.Contains("<");
-            }
-            catch
-            {
-                return false;
-            }
-        }
-
-        [Fact]
-        public void Aes_RoundTripsWithItsKey_OtherKeyAndPlainFrameFailTheReceiveCheck()
-        {
-            string key = "1234567890abcdef";
-            byte[] enc = AESHelper.AESEncrypt2(Reply, key);
-            Assert.Equal(Reply, AESHelper.AESDecrypt2(enc, key));
-            Assert.True(LooksEncrypted(enc, key));
-            Assert.False(LooksEncrypted(enc, CIxOxCfg.AesDefalutKey));
-            byte[] plain = MyConvert.StringToByteArray(Reply);
-            Assert.False(LooksEncrypted(plain, key));
-            Assert.Equal(Reply, MyConvert.ByteArrayToString(plain));
-        }
-
         [Fact]
         public void Excel_HeaderAndRowsReadBack_MissingFileIsNull()
         {

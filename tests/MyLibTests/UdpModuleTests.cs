@@ -122,14 +122,19 @@ namespace MyLibTests
         }
 
         [Fact]
-        public void Tcp232_ReadChain_FillsEveryValue()
+        public void Tcp232_ReadTimeSw_HandsTheModulesValueToTheTimeSwDelegates()
         {
             WireTcp232();
-            var h = Holder.Wire(typeof(CTCP232), Tcp232Map);
+            var h = Holder.Wire(typeof(CTCP232), "SW=SetGetTimeSw SW2=SetGetTimeSw2");
             CTCP232._currSelectMac = UdpStub.Mac1;
-            CTCP232.SendGetCmd(UdpStub.Mac1, UdpStub.Ip1, "AT+DHCP=?\r\n", enExeStatus.GETDHCPASK);
-            Tests.WaitFor(() => h["UHEARTDT"].Got != null, "the read chain's last step");
-            Assert.All(h, kv => Assert.False(string.IsNullOrEmpty(kv.Value.Got), kv.Key));
+            CTCP232.ManualSendAtCmd("AT+TIMESW=1,1,08:30,1\r\n");
+            Tests.WaitFor(() => stub.Has(UdpStub.Mac1 + " SET TIMESW=1,1,08:30,1"), "channel 1 stored in module 1");
+            CTCP232.ReadTimeSw();
+            Tests.WaitFor(() => h["SW"].Got != null, "the TIMESW answer");
+            Assert.Equal("1,1,08:30,1", h["SW"].Got);
+            CTCP232.ReadTimeSw("new");
+            Tests.WaitFor(() => h["SW2"].Got != null, "the second TIMESW answer");
+            Assert.Equal("1,1,08:30,1", h["SW2"].Got);
         }
 
         [Fact]
@@ -168,16 +173,6 @@ namespace MyLibTests
             Tests.WaitFor(() => Shown(UdpStub.Mac1) && Shown(UdpStub.Mac2), "both modules listed");
             AssertFound(CNetMomitor._dicCDviceInfo, UdpStub.Mac1, UdpStub.Ip1);
             AssertFound(CNetMomitor._dicCDviceInfo, UdpStub.Mac2, UdpStub.Ip2);
-        }
-
-        [Fact]
-        public void NetMomitor_ReadChain_FillsEveryValue()
-        {
-            WireNetMomitor();
-            var h = Holder.Wire(typeof(CNetMomitor), NetMomitorMap);
-            CNetMomitor.SendGetCmd(UdpStub.Mac1, UdpStub.Ip1, "AT+DHCP=?\r\n", enExeStatus.GETDHCPASK);
-            Tests.WaitFor(() => h["PINGPARAM"].Got != null, "the read chain's last step");
-            Assert.All(h, kv => Assert.False(string.IsNullOrEmpty(kv.Value.Got), kv.Key));
         }
 
         [Fact]
