@@ -108,8 +108,11 @@ namespace DataLayerTests
 
                 GlobalImage.AddLabelImageData(empty, 0, new DeviceNodeClass());   // 新区域还没有节点
                 Assert.Empty(GlobalImage.gDeviceNodeShow[empty]);
+                // UCSubAreaManage 删除子区域时逐个删除其中的节点
                 GlobalImage.DelDevNode(area, (int)shown.NodeID);
                 Assert.Empty(GlobalImage.gDeviceNodeShow[area]);
+                Assert.Empty(ctl.QueryDataList(" NodeName='" + node + "' "));
+                Assert.False(GlobalVar.sysDeviceManageKV.ContainsKey((int)shown.NodeID));
             }
             finally
             {

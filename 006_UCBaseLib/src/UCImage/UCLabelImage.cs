@@ -5,12 +5,13 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using DCL;
 using DeviceInfoLib.DBTable;
+using UCBaseLib.WindowClass;
 
 namespace UCBaseLib.UCImage
 {
     /// <summary>
     /// 监控页上一个节点的图标：节点图片（GlobalVar.DevImage 目录下，按节点状态取节点行中的图片名）与节点名，
-    /// 图片高度为 ImageHeight，字号为 TbFontSize。
+    /// 图片高度为 ImageHeight，字号为 TbFontSize。右键菜单以本节点打开定时、联锁、策略与修改节点窗口。
     /// </summary>
     public class UCLabelImage : UserControl
     {
@@ -29,6 +30,21 @@ namespace UCBaseLib.UCImage
             panel.Children.Add(image);
             panel.Children.Add(new TextBlock { Text = node.NodeName, FontSize = node.TbFontSize, HorizontalAlignment = HorizontalAlignment.Center });
             Content = panel;
+
+            // 节点类型与区域名取节点行 GlobalVar.sysDeviceManageKV[NodeID]
+            ContextMenu = new ContextMenu();
+            AddMenuItem("定时设置", () => new WinTime(node));
+            AddMenuItem("输出联锁", () => new InterLockWindow(node.NodeName));
+            AddMenuItem("联动策略设置", () => new StrategySetWindow(node.NodeName, node.NodeID, GlobalVar.sysDeviceManageKV[(int)node.NodeID].NodeType));
+            AddMenuItem("修改节点", () => new AddDevWindow(GlobalVar.sysDeviceManageKV[(int)node.NodeID].AreaName, (int)node.NodeID));
+        }
+
+        /// <summary>右键菜单项：单击时打开窗口（模态）</summary>
+        void AddMenuItem(string header, Func<Window> window)
+        {
+            MenuItem item = new MenuItem { Header = header };
+            item.Click += (s, e) => window().ShowDialog();
+            ContextMenu.Items.Add(item);
         }
 
         /// <summary>

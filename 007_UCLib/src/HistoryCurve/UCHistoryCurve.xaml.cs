@@ -86,9 +86,10 @@ namespace UCLib.HistoryCurve
             SysDeviceManageCtl sdc = new SysDeviceManageCtl();
             List<SysDeviceManage> ss = sdc.QueryDataList(GlobalVar.GetUsersFilter(false));
 
+            // sags keeps only the listed areas, so combo index n is sags[n - 1].
+            sags = sags.FindAll(o => GlobalVar.AreaExistByDeviceList(o.AreaName, ss));
             foreach (SysAreaGroup item in sags)
             {
-                if (!GlobalVar.AreaExistByDeviceList(item.AreaName, ss)) continue;
                 cmbAreaName.Items.Add(item.AreaName);
             }
         }
@@ -169,7 +170,7 @@ namespace UCLib.HistoryCurve
             // This keeps only the date part before the first space and appends 23:59:59, so the
             // whole end day is included whatever time the picker holds.
             es = es.Substring(0, es.IndexOf(" ")) + " 23:59:59";
-            string filter = " CreateDate>='" + ss + "' and CreateDate<='" + es + "' ";
+            string filter = " DevID=" + _nodeID + " and CreateDate>='" + ss + "' and CreateDate<='" + es + "' ";
             if (cmbState.SelectedIndex == 1)
             {
                 filter += " and DevVal=1 ";
@@ -220,7 +221,7 @@ namespace UCLib.HistoryCurve
             string ss = dpStart.SelectedDate.ToString();
             string es = dpEnd.SelectedDate.ToString();
             es = es.Substring(0, es.IndexOf(" ")) + " 23:59:59";
-            string filter = " CreateDate>='" + ss + "' and CreateDate<='" + es + "' ";
+            string filter = " DevID=" + _nodeID + " and CreateDate>='" + ss + "' and CreateDate<='" + es + "' ";
             uDevRTData_xCtl udrc = new uDevRTData_xCtl();
             bool bRlt = udrc.DeleteDevData(_nodeID % GlobalVar.sysParam.RTSubTableNum, filter);
             if (bRlt)
@@ -384,7 +385,7 @@ namespace UCLib.HistoryCurve
             {
                 // Each device's rows come from its own sub-table, ID % RTSubTableNum, so an area
                 // query reads one table per device and merges the results.
-                rslt = udrc.QueryList(item.ID % GlobalVar.sysParam.RTSubTableNum, filter);
+                rslt = udrc.QueryList(item.ID % GlobalVar.sysParam.RTSubTableNum, filter + " and DevID=" + item.ID + " ");
                 foreach (uDevRTData_x rtItem in rslt)
                 {
                     rtItem.NodeName = item.NodeName;
@@ -444,8 +445,8 @@ namespace UCLib.HistoryCurve
             foreach (SysDeviceManage item in sdCollect)
             {
                 // Deletes go to the same per-device sub-table that AreaQuery reads, using the same
-                // date and state filter.
-                udrc.DeleteDevData(item.ID % GlobalVar.sysParam.RTSubTableNum, filter);
+                // node, date and state filter.
+                udrc.DeleteDevData(item.ID % GlobalVar.sysParam.RTSubTableNum, filter + " and DevID=" + item.ID + " ");
             }
             // The view is reloaded with the same arguments so the grid reflects what remains.
             AreaQuery(startStr, endStr, areaNameIndex, nodeIndex,stateIndex);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DBLib;
 
 namespace DCL
 {
@@ -32,8 +33,11 @@ namespace DCL
             if (node != null && node.NodeID != 0) gDeviceNodeShow[area][(int)node.NodeID] = node;
         }
 
+        /// <summary>删除节点：节点行、GlobalVar.sysDeviceManageKV 中的节点与其图标</summary>
         public static void DelDevNode(string area, int devId)
         {
+            CMysqlHelper.ExecuteNonQuery("delete from SysDeviceManage where ID=@p0", devId);
+            GlobalVar.sysDeviceManageKV.Remove(devId);
             if (area != null && gDeviceNodeShow.ContainsKey(area)) gDeviceNodeShow[area].Remove(devId);
         }
     }

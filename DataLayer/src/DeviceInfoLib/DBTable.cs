@@ -197,7 +197,7 @@ namespace DeviceInfoLib.DBTable
     public class SysStrategy
     {
         public int ID { get; set; }
-        public int IsEnabled { get; set; }
+        public int IsEnabled { get; set; } = 1;
         public string AlarmVoice { get; set; }
         public string SourceNodeName { get; set; }
         public int SourceNodeID { get; set; }

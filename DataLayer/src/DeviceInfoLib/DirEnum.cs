@@ -33,9 +33,9 @@ namespace DeviceInfoLib.DirEnum
     /// <summary>控制指令的范围（SysCmdControl.CtrlType）</summary>
     public enum ECtrlType
     {
-        E_CTRL_TYPE_DEV = 0,
         ctSystem = 1,
         ctRealArea = 2,
+        E_CTRL_TYPE_DEV = ctRealArea,   //UCDevShowPage 的分区按钮
     }
 
     /// <summary>控制指令的动作（SysCmdControl.CtrlObject）；0 为按 CHVal 置吸合/断开</summary>
