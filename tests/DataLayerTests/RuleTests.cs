@@ -77,10 +77,11 @@ namespace DataLayerTests
         [Fact]
         public void DeleteAllRowEmptiesStrategiesAndTimers()
         {
-            new SysStrategyCtl().InsertOneRow(new SysStrategy { SourceNodeID = 1, SourceNodeName = "x" });
+            string source = Db.Name("s");
+            new SysStrategyCtl().InsertOneRow(new SysStrategy { SourceNodeID = 1, SourceNodeName = source });
             new SysTimeTriggerCtl().InsertOneRow(new SysTimeTrigger { DevID = 1, NodeName = "x", StartTime = "2024-05-20" });
             // 导入的策略（UCRTMonitoring、UCSystemParamSet）不设 IsEnabled，应为启用
-            Assert.Equal(1, new SysStrategyCtl().QueryList(" SourceNodeName='x' ").Single().IsEnabled);
+            Assert.Equal(1, new SysStrategyCtl().QueryList(" SourceNodeName='" + source + "' ").Single().IsEnabled);
             Assert.True(new SysStrategyCtl().DeleteAllRow());
             Assert.True(new SysTimeTriggerCtl().DeleteAllRow());
             Assert.Empty(new SysStrategyCtl().QueryList());
