@@ -94,7 +94,7 @@ namespace KP_IxOx_ConfigSoft
             RegistryKey rk1 = Registry.CurrentUser;
             // This gives null when the key is missing; the read below then throws inside the try,
             // so a missing key, a missing value or a null value all make GetDBPath return "".
-            RegistryKey rk2 = rk1.OpenSubKey(@"SOFTWARE\" + keyName, true);//打开注册表中的项
+            using RegistryKey rk2 = rk1.OpenSubKey(@"SOFTWARE\" + keyName, true);//打开注册表中的项
             try
             {
                 DBPath = rk2.GetValue(keyName).ToString();//返回注册表项里的值
@@ -113,7 +113,7 @@ namespace KP_IxOx_ConfigSoft
         public void CreateKey(string keyName)
         {
             RegistryKey rk = Registry.CurrentUser;
-            RegistryKey rk2 = rk.CreateSubKey(@"SOFTWARE\" + keyName);//创建项
+            using RegistryKey rk2 = rk.CreateSubKey(@"SOFTWARE\" + keyName);//创建项
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace KP_IxOx_ConfigSoft
         public void WriteRegedit(string keyName, string name, string tovalue)
         {
             RegistryKey rk = Registry.CurrentUser;
-            RegistryKey rk2 = rk.OpenSubKey(@"SOFTWARE\" + keyName, true);//新项中添加一个值
+            using RegistryKey rk2 = rk.OpenSubKey(@"SOFTWARE\" + keyName, true);//新项中添加一个值
             rk2.SetValue(name, tovalue);//添加值
         }
 
@@ -138,7 +138,7 @@ namespace KP_IxOx_ConfigSoft
         public object ReadRegedit(string keyName, string name)
         {
             RegistryKey rk = Registry.CurrentUser;
-            RegistryKey rk2 = rk.OpenSubKey(@"SOFTWARE\" + keyName, true);//返回注册表中指定的项
+            using RegistryKey rk2 = rk.OpenSubKey(@"SOFTWARE\" + keyName, true);//返回注册表中指定的项
             // This gives null for a missing key as well as for a missing value, so callers cannot
             // tell the two apart.
             if (rk2 == null) return null;
@@ -205,8 +205,8 @@ namespace KP_IxOx_ConfigSoft
             // also counts as absent.
             string registData = "";
             RegistryKey rk1 = Registry.CurrentUser;
-            RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
-            RegistryKey rk3 = rk2.OpenSubKey(folderName, true);
+            using RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
+            using RegistryKey rk3 = rk2.OpenSubKey(folderName, true);
             try
             {
                 // 读取指定的键值
@@ -227,10 +227,10 @@ namespace KP_IxOx_ConfigSoft
         public void WTRegedit(string name, string tovalue)
         {
             RegistryKey rk1 = Registry.CurrentUser;
-            RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
+            using RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
             // CreateSubKey opens the existing folder key or creates it, so the value can be
             // written on a first run.
-            RegistryKey rk3 = rk2.CreateSubKey(folderName);
+            using RegistryKey rk3 = rk2.CreateSubKey(folderName);
             // This adds the value or overwrites one of the same name.
             rk3.SetValue(name, tovalue);//写入键值
         }
@@ -242,16 +242,16 @@ namespace KP_IxOx_ConfigSoft
         public void DeleteRegist(string name)
         {
             RegistryKey rk1 = Registry.CurrentUser;
-            RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
-            RegistryKey rk3 = rk2.OpenSubKey(folderName, true);
-            string[] subkeyNames = rk3.GetSubKeyNames();
+            using RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
+            using RegistryKey rk3 = rk2.OpenSubKey(folderName, true);
+            // WTRegedit stores each entry as a value of the folder key, so the values are scanned.
+            string[] subkeyNames = rk3.GetValueNames();
 
             foreach (string item in subkeyNames)
             {
-                // Only a subkey whose name matches exactly is deleted, together with everything
-                // under it.
+                // Only a value whose name matches exactly is deleted.
                 if (item == name)//名称相同的项删掉
-                    rk3.DeleteSubKeyTree(name);
+                    rk3.DeleteValue(name);
             }
         }
 
@@ -264,15 +264,16 @@ namespace KP_IxOx_ConfigSoft
         {
             bool _exit = false;
             RegistryKey rk1 = Microsoft.Win32.Registry.CurrentUser;
-            RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
-            RegistryKey rk3 = rk2.OpenSubKey(folderName, true);
-            string[] subkeyNames = rk3.GetSubKeyNames();
+            using RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
+            using RegistryKey rk3 = rk2.OpenSubKey(folderName, true);
+            // The entries that WTRegedit writes are values of the folder key.
+            string[] subkeyNames = rk3.GetValueNames();
             Console.WriteLine("读出的数组长度：" + subkeyNames.Length);
             foreach (string keyName in subkeyNames)
             {
                 Console.WriteLine("在判断函数里打印读到的键值:" + keyName);
                 // The loop returns at the first exact match, and false when nothing matches,
-                // including when there are no subkeys.
+                // including when there are no values.
                 if (keyName == name)
                 {
                     _exit = true;

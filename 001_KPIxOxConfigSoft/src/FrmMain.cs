@@ -1321,7 +1321,8 @@ namespace KP_IxOx_ConfigSoft
             }
             else
             {
-                // Without dynamic port, the server modes 0 and 3 lock the destination fields.
+                // Without dynamic port, the server modes 0 and 3 lock the destination fields; the
+                // client and UDP modes unlock them again while editing is on.
                 if (cmbModel.SelectedIndex == 0
                 || cmbModel.SelectedIndex == 3)
                 {
@@ -1329,6 +1330,13 @@ namespace KP_IxOx_ConfigSoft
                     tbDIP.Enabled = false;
                     tbDoMainName.Enabled = false;
                     tbDPort.Enabled = false;
+                }
+                else if (cmbModel.Enabled)
+                {
+                    cmbSelectLinkMode.Enabled = true;
+                    tbDIP.Enabled = true;
+                    tbDoMainName.Enabled = true;
+                    tbDPort.Enabled = true;
                 }
             }
         }

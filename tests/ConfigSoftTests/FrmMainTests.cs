@@ -64,6 +64,11 @@ namespace ConfigSoftTests
                 Assert.Equal("2026/01/01", app.C<TextBox>("tbDate").Text);
                 Assert.True(app.C<Button>("btnCfg").Enabled);
                 Assert.True(app.C<TextBox>("tbName").Enabled);
+                // Without dynamic port a server mode locks the destination; back to client unlocks it.
+                app.C<ComboBox>("cmbModel").SelectedIndex = 0;
+                Assert.False(app.C<TextBox>("tbDIP").Enabled);
+                app.C<ComboBox>("cmbModel").SelectedIndex = 1;
+                Assert.True(app.C<TextBox>("tbDIP").Enabled && app.C<TextBox>("tbDPort").Enabled);
             });
         }
 
