@@ -51,7 +51,7 @@ namespace InstallLib
                 string[] commands = new string[] { "net stop mysql", drive, "cd \"" + path + "\"", "mysqld --remove mysql" };
                 programName1 = parts[0] + "\\" + parts[1] + programName1;
                 ExeCmd(programName1, commands);
-                CloseProcess(programName1);
+                CloseProcess(Path.GetFileNameWithoutExtension(programName1));
                 DeleteKey("NRBackgroundSoft");
             }
         }
@@ -83,13 +83,13 @@ namespace InstallLib
         {
 
             RegistryKey hklm = Registry.CurrentUser;
-            RegistryKey software = hklm.CreateSubKey(@"SOFTWARE\" + keyName);
+            using RegistryKey software = hklm.CreateSubKey(@"SOFTWARE\" + keyName);
         }
         public void WriteRegedit(string keyName, string name, string tovalue)
         {
             RegistryKey hklm = Registry.CurrentUser;
             //打开键
-            RegistryKey software = hklm.OpenSubKey(@"SOFTWARE\" + keyName, true);
+            using RegistryKey software = hklm.OpenSubKey(@"SOFTWARE\" + keyName, true);
             //写入键值
             software.SetValue(name, tovalue);
         }
@@ -97,7 +97,7 @@ namespace InstallLib
         private static object ReadRegedit(string keyName, string name)
         {
             RegistryKey hklm = Registry.CurrentUser;
-            RegistryKey software = hklm.OpenSubKey(@"SOFTWARE\" + keyName, true);
+            using RegistryKey software = hklm.OpenSubKey(@"SOFTWARE\" + keyName, true);
             if (software == null)
             {
                 return null;
@@ -108,7 +108,7 @@ namespace InstallLib
         private void DeleteAutoStartPath(string name)
         {
             RegistryKey hklm = Registry.CurrentUser;
-            RegistryKey autostart = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+            using RegistryKey autostart = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
             try
             {
                 object value = autostart.GetValue(name);
@@ -165,6 +165,7 @@ namespace InstallLib
             proc.StartInfo.CreateNoWindow = true;
             proc.StartInfo.Verb = "runas";
             proc.Start();//启动
+            proc.BeginErrorReadLine();//读走错误输出，以免管道写满后互相等待
 
             //开始
             proc.StandardInput.AutoFlush = true;

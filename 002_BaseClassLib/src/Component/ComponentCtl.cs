@@ -12,10 +12,12 @@ namespace BaseClassLib.Component
 
             for (var i = 0; i < comboBox.Items.Count; i++)
             {
-                // Selects each item in turn; with no match the last item stays selected.
-                comboBox.SelectedIndex = i;
-                if (str == comboBox.SelectedItem.ToString())
+                // Only the matching item is selected; with no match the selection stays as it was.
+                if (str == comboBox.Items[i].ToString())
+                {
+                    comboBox.SelectedIndex = i;
                     return;
+                }
             }
         }
 

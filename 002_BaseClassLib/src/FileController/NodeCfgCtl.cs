@@ -32,9 +32,9 @@ namespace BaseClassLib.FileController
         private NodeConfiguration String2T(string str)
         {
             NodeConfiguration item = new NodeConfiguration();
-            // Values are taken as one column, so a value holding a comma loses everything after
-            // it; a row without a comma throws and is skipped.
-            string[] tsArray = str.Split(',');
+            // The name ends at the first comma and the value is the rest of the row, commas
+            // included; a row without a comma throws and is skipped.
+            string[] tsArray = str.Split(new[] { ',' }, 2);
             item.CfgName = tsArray[0];
             item.CfgValue = tsArray[1];
             return item;
