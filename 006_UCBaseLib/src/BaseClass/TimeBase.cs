@@ -14,9 +14,8 @@ namespace UCBaseLib.BaseClass
             set
             {
                 _hour = value;
-                // Only values above 24 reset, so 24 is kept and 25 becomes 0; negatives pass
-                // unchanged.
-                if(_hour>24)
+                // Wraps like Minute: 24 becomes 0; negatives pass unchanged.
+                if(_hour>23)
                     _hour = 0;
                 OnProperty();
             }

@@ -402,7 +402,7 @@ namespace UCBaseLib.WindowClass
                 CommProtocol = cmbCommProtocol.SelectedIndex,
                 //0：网口控制
                 //1：串口控制
-                CommMode = cbTCPIP.IsChecked == false ? 0 : 1,
+                CommMode = cbTCPIP.IsChecked == true ? 0 : 1,
                 CommPort = cmbCommPort.Text.Trim(),
                 Addr = Convert.ToInt32(tbCommAddr.Text.Trim()),
                 SysOpt = GlobalVar.sysUser.UserName,
@@ -446,6 +446,7 @@ namespace UCBaseLib.WindowClass
             catch
             {
                 MessageBox.Show("请选择图标");
+                return;
             }
             // A node counts as a duplicate when the same MAC (public network) or IP (otherwise),
             // channel and type already exist. An empty returned name means no duplicate.
@@ -782,7 +783,7 @@ namespace UCBaseLib.WindowClass
             var fileName = SelectedImages();
             if (fileName == "") return;
 
-            SetImageByComboBox((ComboBox)sender, fileName);
+            SetImageByComboBox((ComboBox)sender, Path.GetFileName(fileName));
         }
 
         private void CmbOpenImage_MouseEnter(object sender, MouseEventArgs e)

@@ -34,12 +34,12 @@ namespace UCBaseLib.WindowClass
             
             //向数据库中写入记录
             SysGroupControlsCtl sysGroupControlsCtl = new SysGroupControlsCtl();
-            // A current user at level 0 is stored alone. Anyone else is appended to the level-0
-            // names, giving "a|b|c".
+            // A current user at level 0 is already among the level-0 names. Anyone else is
+            // appended to them, giving "a|b|c".
             bool flag = sysGroupControlsCtl.InsertOneRow(new SysGroupControls()
             {
                 GroupName = tbGroupName.Text,
-                Users = DCL.GlobalVar.sysUser.PermissionLevel == 0 ? DCL.GlobalVar.sysUser.UserName : tmpUser + "|" + DCL.GlobalVar.sysUser.UserName,
+                Users = DCL.GlobalVar.sysUser.PermissionLevel == 0 ? tmpUser : tmpUser + "|" + DCL.GlobalVar.sysUser.UserName,
                 SysOpt = DCL.GlobalVar.sysUser.UserName,
                 ModifyDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),
                 CreateDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"),

@@ -50,7 +50,7 @@ namespace UCBaseLib.WindowClass
             this.laCurrOutput.Content = this.nodeName;
 
             // Order matters. interLocks must be loaded before InitCmbCorrOutput reads it, and the
-            // area combo must be filled before its text is used in the candidate query.
+            // area combo must be filled before its selection is used in the candidate query.
             GetSysInterLock();
             InitCmbFlowControl();
             InitCmbActionMode();
@@ -133,9 +133,10 @@ namespace UCBaseLib.WindowClass
         {
             var dmCtl = new SysDeviceManageCtl();
             // Candidates are outputs in the selected area with NodeType 0, excluding this node.
-            // The area text must be filled before this runs, which is why InitCmbSelectedArea
-            // precedes InitCmbCorrOutput.
-            string condi = " AreaName='" + EscapeSql(cmbSelectedArea.Text) + "' and NodeName!='" + EscapeSql(nodeName) + "' and NodeType=0 ";
+            // The area is read from SelectedItem, because Text still holds the previous area while
+            // SelectionChanged runs. An area must be selected before this runs, which is why
+            // InitCmbSelectedArea precedes InitCmbCorrOutput.
+            string condi = " AreaName='" + EscapeSql(cmbSelectedArea.SelectedItem as string) + "' and NodeName!='" + EscapeSql(nodeName) + "' and NodeType=0 ";
             sdms = dmCtl.QueryDataList(condi);
 
             if (cmbCorrOutput.Items.Count > 0)
@@ -157,9 +158,10 @@ namespace UCBaseLib.WindowClass
             }
 
             // The loop above drops this node's existing partner because it is already interlocked,
-            // so it is added back to keep it selectable when editing.
+            // so it is added back to keep it selectable when editing. The partner is the other
+            // side of the rule, whichever side this node is on.
             if(interLocks != null && interLocks.Count > 0)
-                cmbCorrOutput.Items.Add(interLocks[0].NodeName2);
+                cmbCorrOutput.Items.Add(interLocks[0].NodeName1 == nodeName ? interLocks[0].NodeName2 : interLocks[0].NodeName1);
 
             if (cmbCorrOutput.Items.Count > 0)
             {
@@ -179,10 +181,9 @@ namespace UCBaseLib.WindowClass
             if (list != null)
             {
                 dgInterLock.ItemsSource = list;
-                // A node that already has a rule cannot get another. Nothing in this window sets
-                // Add back to enabled.
-                if(list.Count >0 )
-                    btnAdd.IsEnabled = false;
+                // A node that already has a rule cannot get another. Once its rule is deleted,
+                // Add is enabled again (InitCmbCorrOutput still disables it with no candidates).
+                btnAdd.IsEnabled = list.Count == 0;
             }
         }
 
@@ -233,6 +234,11 @@ namespace UCBaseLib.WindowClass
                 // After saving, the grid and the candidate list are reloaded so they reflect the
                 // database.
                 case 4:
+                    if (!int.TryParse(this.tbDlyInterval.Text, out _))
+                    {
+                        MessageBox.Show("延时间隔必须为整数！");
+                        break;
+                    }
                     if (buttonFlag == 1)
                         AddInterLockInfo();
                     else if (buttonFlag == 2)
@@ -379,12 +385,9 @@ namespace UCBaseLib.WindowClass
             interlock.FlowControl = cmbFlowControl.SelectedIndex;
             interlock.NodeName1 = nodeName;
             interlock.NodeName2 = cmbCorrOutput.Text;
-            // Text that is not an integer, including empty text, throws here.
+            // Save checks first that the text is an integer.
             interlock.DlyTime = Convert.ToInt32(this.tbDlyInterval.Text);
             interlock.SysOpt = DCL.GlobalVar.sysUser.UserName;
-            // This runs before the row is saved, so the toggle prompt and command can happen even
-            // if the insert or update then fails.
-            InitNodeStat(interlock.NodeName1, interlock.NodeName2, interlock.ActionMode);
 
             return interlock;
         }
@@ -397,6 +400,8 @@ namespace UCBaseLib.WindowClass
             var result = interlockCtl.InsertOneRow(interlock);
             if (result)
             {
+                // Only a stored rule leads to the toggle prompt and command.
+                InitNodeStat(interlock.NodeName1, interlock.NodeName2, interlock.ActionMode);
                 MessageBox.Show("添加成功！");
             }
             else
@@ -414,6 +419,7 @@ namespace UCBaseLib.WindowClass
             var result = interlockCtl.UpdateOneRow(interlock);
             if (result)
             {
+                InitNodeStat(interlock.NodeName1, interlock.NodeName2, interlock.ActionMode);
                 MessageBox.Show("修改成功！");
             }
             else

@@ -27,7 +27,6 @@ namespace UCBaseLib.WindowClass
         string recordUserName = "";
         List<string> passwords = new List<string>();
         List<string> userNames = new List<string>();
-        int recordIndex = 0;
 
         public LoginWindow()
         {
@@ -48,8 +47,7 @@ namespace UCBaseLib.WindowClass
             string record = ConfigHelper.GetAppConfig("RecordPasswordUser");
             if (record != "")
             {
-                recordIndex = Convert.ToInt32(record);
-                recordUserName = userNames[recordIndex];
+                recordUserName = record;
             }
             
             if (recordUserName != "")
@@ -115,12 +113,7 @@ namespace UCBaseLib.WindowClass
 
                 if(cbRecordPassword.IsChecked == true)
                 {
-                    int index = 0;
-                    for(index =0;index<userNames.Count;index++)
-                    {
-                        if (userNames[index] == userName) break;
-                    }
-                    ConfigHelper.UpdateAppConfig("RecordPasswordUser", index.ToString());
+                    ConfigHelper.UpdateAppConfig("RecordPasswordUser", userName);
                 }
                 else
                 {

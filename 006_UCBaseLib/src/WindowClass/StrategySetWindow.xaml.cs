@@ -315,9 +315,9 @@ namespace UCBaseLib.WindowClass
             {
                 case 0:
                     SysDeviceManageCtl ctrl = new SysDeviceManageCtl();
-                    // Expects the stored node ID to still exist. l1[0] is read without a count
-                    // check.
+                    // If the stored node ID no longer exists, the lists are left as they are.
                     List<SysDeviceManage> l1 = ctrl.QueryDataList(" ID=" + ssyList[selectedIndex].ObjectNodeID.ToString());
+                    if (l1.Count == 0) break;
 
                     // Each trial assignment raises CmbCtrlOut_SelectionChanged, which refills
                     // cmbCtrlNode for that area. So the area must be settled before the node
@@ -344,6 +344,7 @@ namespace UCBaseLib.WindowClass
                     SysDeviceManageCtl ctrl2 = new SysDeviceManageCtl();
                     // Quotes are doubled to keep the IP inside the SQL string literal.
                     List<SysDeviceManage> l2 = ctrl2.QueryDataList(" DevIP='" + (ssyList[selectedIndex].ObjectDeviceIP ?? string.Empty).Replace("'", "''") + "'");
+                    if (l2.Count == 0) break;
                     for (int i = 0; i < this.cmbCtrlOut.Items.Count; i++)
                     {
                         this.cmbCtrlOut.SelectedIndex = i;
@@ -471,7 +472,8 @@ namespace UCBaseLib.WindowClass
         /// <summary>
         /// Shares its logic with CmbCtrlOut_DropDownClosed. Ranges 0 and 1 refill cmbCtrlNode with
         /// node names or device IPs of the chosen area, and the other ranges leave it alone. The
-        /// guard covers the -1 produced by Items.Clear.
+        /// guard covers the -1 produced by Items.Clear. The area is read from SelectedItem,
+        /// because Text still holds the previous item while SelectionChanged runs.
         /// </summary>
         private void CmbCtrlOut_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -480,7 +482,7 @@ namespace UCBaseLib.WindowClass
             switch (this.cmbTriggerRange.SelectedIndex)
             {
                 case 0:
-                    this.sdms = ctrl2.QueryDataList(GlobalVar.GetUsersFilter(false) + " and  AreaName='" + this.cmbCtrlOut.Text.Replace("'", "''") + "' and NodeType=0");
+                    this.sdms = ctrl2.QueryDataList(GlobalVar.GetUsersFilter(false) + " and  AreaName='" + this.cmbCtrlOut.SelectedItem.ToString().Replace("'", "''") + "' and NodeType=0");
                     if (this.cmbCtrlNode.Items.Count >0)
                         this.cmbCtrlNode.Items.Clear();
                     foreach (SysDeviceManage sdm in this.sdms)
@@ -490,7 +492,7 @@ namespace UCBaseLib.WindowClass
                     if (this.cmbCtrlNode.Items.Count > 0) this.cmbCtrlNode.SelectedIndex = 0;
                     break;
                 case 1:
-                    List<string> l2 = ctrl2.QueryDeviceIPList(GlobalVar.GetUsersFilter(false) + " and  AreaName='" + this.cmbCtrlOut.Text.Replace("'", "''") + "' ");
+                    List<string> l2 = ctrl2.QueryDeviceIPList(GlobalVar.GetUsersFilter(false) + " and  AreaName='" + this.cmbCtrlOut.SelectedItem.ToString().Replace("'", "''") + "' ");
                     if (this.cmbCtrlNode.Items.Count >0)
                         this.cmbCtrlNode.Items.Clear();
                     foreach (string s in l2)

@@ -55,8 +55,9 @@ namespace UCBaseLib.WindowClass
         List<System.Windows.Controls.ComboBox> cmbStatus = new List<System.Windows.Controls.ComboBox>();
 
         /// <summary>
-        /// Set by a row double-click. The next SelectionChanged then leaves every time field
-        /// disabled, so a loaded schedule is only viewed. It resets itself after one use.
+        /// Set by a row double-click. The SelectionChanged raised by its mode assignment then
+        /// leaves every time field disabled, so a loaded schedule is only viewed. The double-click
+        /// clears it again, whether or not that event was raised.
         /// </summary>
         bool doubleClick = false;
 
@@ -306,8 +307,13 @@ namespace UCBaseLib.WindowClass
                 stt.ID = stts[selectedIndex].ID;
             else
                 stt.ID = 0;
-            // dpStart has no default date, so Value throws InvalidOperationException if none was
-            // picked. dpEnd starts at today.
+            // dpStart has no default date and dpEnd (starting at today) can be cleared, so an
+            // empty date stops the save.
+            if (dpStart.SelectedDate == null || dpEnd.SelectedDate == null)
+            {
+                System.Windows.MessageBox.Show("请选择开始日期和结束日期！");
+                return;
+            }
             stt.StartTime = dpStart.SelectedDate.Value.ToString("yyyy-MM-dd");
             stt.EndTime = dpEnd.SelectedDate.Value.ToString("yyyy-MM-dd HH:mm:ss");
             // Cuts at the first space and appends the end of day. "yyyy-MM-dd 14:22:10" becomes
@@ -516,6 +522,7 @@ namespace UCBaseLib.WindowClass
             dpEnd.SelectedDate = Convert.ToDateTime(stts[selectedIndex].EndTime);
             // Raises SelectionChanged only if the mode differs from the current one.
             cmbMode.SelectedIndex = stts[selectedIndex].WorkMode;
+            doubleClick = false;
             tbRemark.Text = stts[selectedIndex].Remark;
 
             stts[selectedIndex].SetWeekFlag(cbWeeks, stts[selectedIndex].AWeekFlag);

@@ -71,7 +71,12 @@ namespace UCBaseLib.WindowClass
                         {
                             bool flag = sysUser.UpdatePassword(_userID, userPwd1);
                             if (flag) _log4.PrintfLog(LogClass.Log4Class.INFO, "修改用户:" + userName + "密码成功",null);
-                            else _log4.PrintfLog(LogClass.Log4Class.INFO, "修改用户:" + userName + "密码失败", null);
+                            else
+                            {
+                                _log4.PrintfLog(LogClass.Log4Class.INFO, "修改用户:" + userName + "密码失败", null);
+                                new UCBaseLib.BaseClass.WinText("提示", "修改用户:" + userName + "密码失败").ShowDialog();
+                                break;
+                            }
                         }
                         else
                         {
@@ -93,7 +98,12 @@ namespace UCBaseLib.WindowClass
                                 Remark = "",
                             });
                             if (flag) _log4.PrintfLog(LogClass.Log4Class.INFO, "增加用户:" + userName + "成功", null);
-                            else _log4.PrintfLog(LogClass.Log4Class.INFO, "增加用户:" + userName + "失败", null);
+                            else
+                            {
+                                _log4.PrintfLog(LogClass.Log4Class.INFO, "增加用户:" + userName + "失败", null);
+                                new UCBaseLib.BaseClass.WinText("提示", "增加用户:" + userName + "失败").ShowDialog();
+                                break;
+                            }
                         }
                         this.DialogResult = true;
                         this.Close();

@@ -37,7 +37,7 @@ namespace UCBaseLib.WindowClass
             ImageSource i = null;
             foreach (var f in dir.GetFiles("*.png"))
             {
-                i = new BitmapImage(new System.Uri(path + "/" + f.Name, System.UriKind.Relative));
+                i = new BitmapImage(new System.Uri(f.FullName, System.UriKind.Absolute));
                 this.cComboBoxViewList.CComboBoxViews.Add(new CComboBoxView { IgSource = i, FileName = f.Name });
             }
             // Set after the list is filled, so the ComboBox binds to the complete collection.
