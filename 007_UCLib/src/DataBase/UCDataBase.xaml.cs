@@ -50,6 +50,7 @@ namespace UCLib.DataBase
             //   0: 翻转,1:吸合, 2:断开, 3:断+关 ,4: 关+断
             cmbDODefAction.SelectedIndex = GlobalVar.sysParam.DefAction;
             cbAlarmVoice.IsChecked = GlobalVar.sysParam.IsSystemAlarmVoice != 0;
+            if (cmbPublicNetwork.Items.Count > 0) cmbPublicNetwork.Items.Clear();
             cmbPublicNetwork.Items.Add("局域网");
             cmbPublicNetwork.Items.Add("互联网");
             cmbPublicNetwork.SelectedIndex = (int)GlobalVar.sysParam.PublicNetwork;
@@ -74,7 +75,7 @@ namespace UCLib.DataBase
             }
             if (!string.IsNullOrEmpty(strDb))
             {
-                string sqlName = dirName + DateTime.Now.ToString("yyyyMMdd_HHmmss") + strDb + ".sql";
+                string sqlName = Path.Combine(dirName, DateTime.Now.ToString("yyyyMMdd_HHmmss") + strDb + ".sql");
                 strCmd += strDb + " >\"" + sqlName + "\"";
                 string str = RunCmd(mysqldump, strCmd);
                 if (str == "失败")
@@ -118,10 +119,15 @@ namespace UCLib.DataBase
                 p.Start();
                 //向cmd窗口发送输入信息
                 p.StandardInput.WriteLine(strCmd);
-                //立即执行
-                p.StandardInput.WriteLine("exit");
+                //立即执行，cmd 以上一条命令的退出码退出
+                p.StandardInput.WriteLine("exit %errorlevel%");
                 //获取cmd窗口的输出信息
-                return p.StandardError.ReadToEnd();
+                string str = p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                int exitCode = p.ExitCode;
+                p.Close();
+                //命令失败（退出码非 0）时返回失败标记
+                return exitCode == 0 ? str : "失败";
             }
             catch
             {
