@@ -147,13 +147,13 @@ namespace UCLib.EquipmentManage
                 {
                     authFlag = false;
                     if (cmbUserNames.Text == "") authFlag = false;
-                    else if (objListDo[i].Users.Contains(cmbUserNames.Text)) authFlag = true;
+                    else if (objListDo[i].Users.Split('|').Contains(cmbUserNames.Text)) authFlag = true;
                     doInfo.Add(new NodeInfo()
                     {
                         Id = i + 1,
                         NodeName = objListDo[i].NodeName,
                         AreaName = objListDo[i].AreaName,
-                        CurrState = objListDo[i].IsOnline == (byte)OnlineTypeEnum.Online ? objListDo[i].RTValue == 0 ? "断开" : "吸合" : "",
+                        CurrState = objListDo[i].IsOnline == (byte)OnlineTypeEnum.Online ? GetCurrState(objListDo[i].RTValue) : "",
                         AuthorFlag = authFlag
                     });
                 }
@@ -170,7 +170,7 @@ namespace UCLib.EquipmentManage
                 {
                     authFlag = false;
                     if (cmbUserNames.Text == "") authFlag = false;
-                    else if (objListDi[i].Users.Contains(cmbUserNames.Text)) authFlag = true;
+                    else if (objListDi[i].Users.Split('|').Contains(cmbUserNames.Text)) authFlag = true;
                     diInfo.Add(new NodeInfo()
                     {
                         Id = i + 1,
@@ -255,9 +255,10 @@ namespace UCLib.EquipmentManage
                 List<SysDeviceManage> objList = lsQueryDi.ToList<SysDeviceManage>();
                 if (objList.Count == 0) continue;
                 string users = objList[0].Users;
-                if (users.Contains(userName) && item.AuthorFlag) continue;
-                if (!users.Contains(userName) && !item.AuthorFlag) continue;
-                if (users.Contains(userName) && !item.AuthorFlag)
+                bool hasUser = users.Split('|').Contains(userName);
+                if (hasUser && item.AuthorFlag) continue;
+                if (!hasUser && !item.AuthorFlag) continue;
+                if (hasUser && !item.AuthorFlag)
                 {
                     string[] steTemps = users.Split('|');
                     string userTemp = "";
@@ -269,7 +270,7 @@ namespace UCLib.EquipmentManage
                     }
                     ctl.UpdateUsers(objList[0].ID, userTemp);
                 }
-                else if (!users.Contains(userName) && item.AuthorFlag)
+                else if (!hasUser && item.AuthorFlag)
                 {
                     users = users + "|" + userName;
                     ctl.UpdateUsers(objList[0].ID, users);
@@ -279,7 +280,9 @@ namespace UCLib.EquipmentManage
         }
         private void CmbUserNames_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-
+            // Text takes the new user only after this event, so the nodes are re-shown just after
+            // it; a change made with the keyboard then shows that user's grants too.
+            Dispatcher.BeginInvoke(new System.Action(() => CmbUserNames_DropDownClosed(sender, e)));
         }
 
         private void CmbUserNames_DropDownClosed(object sender, System.EventArgs e)
