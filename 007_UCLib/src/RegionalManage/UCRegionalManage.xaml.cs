@@ -94,7 +94,7 @@ namespace UCLib.RegionalManage
             dg.ItemsSource = null;
             foreach(var sag in sags)
             {
-                sag.AuthorFlag = sag.Users.Contains(cmbUsersName.Text);
+                sag.AuthorFlag = sag.Users.Split('|').Contains(cmbUsersName.Text);
             }
             dg.ItemsSource = sags;
         }
@@ -154,17 +154,18 @@ namespace UCLib.RegionalManage
                     var cmbText = cmbUsersName.Text;
                     foreach (var sag in sags)
                     {
-                        if (sag.Users.Contains(cmbText) && sag.AuthorFlag)
+                        bool hasUser = sag.Users.Split('|').Contains(cmbText);
+                        if (hasUser && sag.AuthorFlag)
                         {
                             continue;
                             //已有
                         }
-                        else if (!sag.Users.Contains(cmbText) && !sag.AuthorFlag)
+                        else if (!hasUser && !sag.AuthorFlag)
                         {
                             continue;
                             //没有
                         }
-                        else if (sag.Users.Contains(cmbText) && !sag.AuthorFlag) //去掉
+                        else if (hasUser && !sag.AuthorFlag) //去掉
                         {
                             string[] us = null;
                             // Users holds names joined by '|'. A value with no separator is
@@ -191,7 +192,7 @@ namespace UCLib.RegionalManage
                             if (authorCtl.UpdateUsers(sag.ID, ustr))
                                 MessageBox.Show("授权成功！");
                         }
-                        else if (!sag.Users.Contains(cmbText) && sag.AuthorFlag) //加上
+                        else if (!hasUser && sag.AuthorFlag) //加上
                         {
                             // The separator is added only when the list already has names. For
                             // example, "" becomes "d", and "a" becomes "a|d".
@@ -213,9 +214,9 @@ namespace UCLib.RegionalManage
             System.Windows.Controls.DataGrid dg = sender as System.Windows.Controls.DataGrid;
             if (dg.SelectedIndex < 0)
                 return;
-            // The index is stored for the buttons to use. It is only correct while the grid still
-            // shows the same sags list.
-            selectedIndex = dg.SelectedIndex;
+            // The row's place in sags (not in the grid, which may be sorted) is stored for the
+            // buttons to use. It is only correct while the grid still shows the same sags list.
+            selectedIndex = sags.IndexOf((DeviceInfoLib.DBTable.SysAreaGroup)dg.SelectedItem);
             btnDelArea.IsEnabled = true;
             btnModifyArea.IsEnabled = true;
             tbAreaName.IsEnabled = true;
@@ -224,7 +225,9 @@ namespace UCLib.RegionalManage
         
         private void CmbUsersName_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-           
+            // Text takes the new user only after this event, so the check boxes are re-derived
+            // just after it; a change made with the keyboard then shows that user's grants too.
+            Dispatcher.BeginInvoke(new Action(ShowAreaData));
         }
 
         /// <summary>

@@ -91,7 +91,7 @@ namespace UCLib.RegionalManage
             dg.ItemsSource = null;
             foreach (var sag in sags)
             {
-                sag.AuthorFlag = sag.Users.Contains(cmbUsersName.Text);
+                sag.AuthorFlag = sag.Users.Split('|').Contains(cmbUsersName.Text);
             }
             dg.ItemsSource = sags;
         }
@@ -101,7 +101,8 @@ namespace UCLib.RegionalManage
             System.Windows.Controls.DataGrid dg = sender as System.Windows.Controls.DataGrid;
             if (dg.SelectedIndex < 0)
                 return;
-            selectedIndex = dg.SelectedIndex;
+            // The row's place in ssags, not in the grid, which may be sorted.
+            selectedIndex = ssags.IndexOf((DeviceInfoLib.DBTable.SysSubAreaGroup)dg.SelectedItem);
             btnDelArea.IsEnabled = true;
             btnModifyArea.IsEnabled = true;
             tbAreaName.IsEnabled = true;
@@ -165,17 +166,18 @@ namespace UCLib.RegionalManage
                     var cmbText = cmbUsersName.Text;
                     foreach (var sag in ssags)
                     {
-                        if (sag.Users.Contains(cmbText) && sag.AuthorFlag)
+                        bool hasUser = sag.Users.Split('|').Contains(cmbText);
+                        if (hasUser && sag.AuthorFlag)
                         {
                             continue;
                             //已有
                         }
-                        else if (!sag.Users.Contains(cmbText) && !sag.AuthorFlag)
+                        else if (!hasUser && !sag.AuthorFlag)
                         {
                             continue;
                             //没有
                         }
-                        else if (sag.Users.Contains(cmbText) && !sag.AuthorFlag) //去掉
+                        else if (hasUser && !sag.AuthorFlag) //去掉
                         {
                             string[] us = null;
                             // Users holds names joined by '|'. A value with no separator is one
@@ -202,7 +204,7 @@ namespace UCLib.RegionalManage
                             if (authorCtl.UpdateUsers(sag.ID, ustr))
                                 MessageBox.Show("授权成功！");
                         }
-                        else if (!sag.Users.Contains(cmbText) && sag.AuthorFlag) //加上
+                        else if (!hasUser && sag.AuthorFlag) //加上
                         {
                             // The separator is added only when names already exist. For example,
                             // "" becomes "d", and "a" becomes "a|d".
@@ -218,6 +220,13 @@ namespace UCLib.RegionalManage
             // Reloading recomputes every AuthorFlag from the database, so unsaved ticks are
             // dropped.
             ShowAreaData();
+        }
+
+        private void CmbUsersName_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // Text takes the new user only after this event, so the check boxes are re-derived
+            // just after it; a change made with the keyboard then shows that user's grants too.
+            Dispatcher.BeginInvoke(new Action(ShowAreaData));
         }
 
         private void CmbUsersName_DropDownClosed(object sender, EventArgs e)
