@@ -3,6 +3,7 @@ using DCL.DBTableCtl;
 using DeviceInfoLib.DBTable;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -140,9 +141,8 @@ namespace UCLib.UserManage
                         msg = "删除用户失败！";
                     }
                     new WinText("提示", msg).ShowDialog();
-                    // Runs whether or not the delete succeeded, so the name is removed from device
-                    // user lists either way.
-                    UpdateNodeUserInfo(_selectUserName);
+                    // Only a deleted user's name is removed from the device user lists.
+                    if (okDel) UpdateNodeUserInfo(_selectUserName);
                     UpdateUserData();
                     btnModifyUser.IsEnabled = false;
                     btnModifyLevel.IsEnabled = false;
@@ -154,14 +154,14 @@ namespace UCLib.UserManage
         private void UpdateNodeUserInfo(string userName)
         {
             SysDeviceManageCtl sdmc = new SysDeviceManageCtl();
-            // LIKE also matches names that contain this one, but the Replace below removes only an
-            // exact "|name" substring.
+            // LIKE also matches names that contain this one, but below only the whole name is
+            // removed.
             List<SysDeviceManage> sdms = sdmc.QueryDataList(" Users like '%"+SqlText(userName)+"%'");
             foreach(SysDeviceManage sdm in sdms)
             {
                 // Device user lists are stored as "|"-prefixed names, e.g. "|a|bob" becomes "|a"
-                // when bob is removed.
-                sdm.Users = sdm.Users.Replace("|"+userName, "");
+                // when bob is removed, and "|bo|bob" becomes "|bob" when bo is removed.
+                sdm.Users = string.Concat(sdm.Users.Split('|').Where(o => o != "" && o != userName).Select(o => "|" + o));
                 sdmc.UpdateUsers(sdm.ID, sdm.Users);
             }
         }
@@ -178,9 +178,8 @@ namespace UCLib.UserManage
         {
             DataGrid dg = sender as DataGrid;
             if (dg.SelectedIndex < 0) return;
-            int sel = dg.SelectedIndex;
-            // The selected index maps straight into sus, which relies on the grid showing sus
-            // unsorted.
+            // The row's place in sus, not in the grid, which may be sorted.
+            int sel = sus.IndexOf((SysUser)dg.SelectedItem);
             _selectUserName = sus[sel].UserName;
             _userID = sus[sel].ID;
             btnModifyUser.IsEnabled = true;
