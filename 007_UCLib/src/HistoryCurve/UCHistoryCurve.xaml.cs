@@ -150,6 +150,9 @@ namespace UCLib.HistoryCurve
         /// </summary>
         void BtnQuery_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            // The end of the range is cut from the end picker's text, so a cleared picker is
+            // refused before any query or delete.
+            if (dpEnd.SelectedDate == null) { System.Windows.MessageBox.Show("请选择结束时间！"); return; }
             // A button query forgets any area picked in the tree, so later deletes follow the
             // combos.
             ClearSelectAreaNameInfo();
@@ -186,8 +189,8 @@ namespace UCLib.HistoryCurve
             List<SysDeviceManage> nodes = sdmc.QueryDataList(GlobalVar.GetUsersFilter(true) + " ID=" + _nodeID.ToString());
             // Rows live in sub-tables chosen by device ID modulo RTSubTableNum. For example,
             // device 7 with 4 sub-tables reads table 3. Every query and delete must use the same
-            // formula.
-            _devData = udrc.QueryList(_nodeID % GlobalVar.sysParam.RTSubTableNum, filter);
+            // formula. A node the user cannot see (or one deleted since) shows no rows.
+            _devData = nodes.Count == 0 ? new List<uDevRTData_x>() : udrc.QueryList(_nodeID % GlobalVar.sysParam.RTSubTableNum, filter);
             foreach (uDevRTData_x item in _devData)
             {
                 item.NodeName = nodes[0].NodeName;
@@ -269,6 +272,7 @@ namespace UCLib.HistoryCurve
         {
             TreeViewItem ti = tvDevice.SelectedItem as TreeViewItem;
             if (ti == null) return;
+            if (dpEnd.SelectedDate == null) { System.Windows.MessageBox.Show("请选择结束时间！"); return; }
             int tag = Convert.ToInt32(ti.Tag);
             if (tag == 0)
             {
@@ -316,6 +320,7 @@ namespace UCLib.HistoryCurve
         /// </summary>
         void BtnDel_Click(object sender, System.Windows.RoutedEventArgs e)
         {
+            if (dpEnd.SelectedDate == null) { System.Windows.MessageBox.Show("请选择结束时间！"); return; }
             System.Windows.MessageBoxResult rslt = System.Windows.MessageBox.Show("是否确定删除数据？", "提示：", System.Windows.MessageBoxButton.YesNo);
             // Nothing is deleted unless the user answers Yes.
             if (rslt != System.Windows.MessageBoxResult.Yes) return;
@@ -458,10 +463,11 @@ namespace UCLib.HistoryCurve
         void CmbAreaName_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             int i = cmbAreaName.SelectedIndex;
-            if (i == 0)
+            if (i < 1)
             {
-                // Choosing the blank area clears the device list, so nodeIndex becomes 0 and
-                // queries fall back to the area or the current node.
+                // Choosing the blank area, or none when LoadAreaName clears the list, clears the
+                // device list, so nodeIndex becomes 0 and queries fall back to the area or the
+                // current node.
                 if (cmbDev.Items.Count > 0) cmbDev.Items.Clear(); cmbDev.SelectedIndex = -1;
             }
             else
