@@ -105,6 +105,11 @@ namespace UCLib.monitoring
                     grids.Clear();
                 if (laHeader.Count > 0)
                     laHeader.Clear();
+                // The grid is emptied too, so a repeated Loaded does not pile up definitions and
+                // sub-area panels.
+                wpGrid.Children.Clear();
+                wpGrid.ColumnDefinitions.Clear();
+                wpGrid.RowDefinitions.Clear();
 
                 int SubAreaNameFontSize = System.Convert.ToInt32(ConfigHelp.ConfigHelper.GetAppConfig("SubAreaNameFontSize"));
 
@@ -149,7 +154,7 @@ namespace UCLib.monitoring
                     // Hidden sub-areas are skipped before anything is added. That is why grids,
                     // wraps and laHeader are indexed by index, which counts visible sub-areas
                     // only, and not by i.
-                    if (!ss[i].Users.Contains(DCL.GlobalVar.sysUser.UserName))
+                    if (!ss[i].Users.Split('|').Contains(DCL.GlobalVar.sysUser.UserName))
                         continue;
                     grids.Add(new Grid { ShowGridLines = true });
 
@@ -174,9 +179,9 @@ namespace UCLib.monitoring
                     grids[index].Children.Add(wraps[index]);
                     Grid.SetRow(wraps[index], 1);
 
-                    // This indexer expects _areaName to be present in gDeviceNodeShow. Only the
-                    // non-sub-area branch checks ContainsKey.
-                    List<DCL.DeviceNodeClass> ls = DCL.GlobalImage.gDeviceNodeShow[_areaName].Values.ToList();
+                    // An area with no entry in gDeviceNodeShow has no nodes, so its sub-areas stay
+                    // empty.
+                    List<DCL.DeviceNodeClass> ls = DCL.GlobalImage.gDeviceNodeShow.ContainsKey(_areaName) ? DCL.GlobalImage.gDeviceNodeShow[_areaName].Values.ToList() : new List<DCL.DeviceNodeClass>();
                     foreach (var n in ls)
                     {
                         if (n.SubAreaNameId != ss[i].ID)

@@ -251,7 +251,7 @@ namespace UCLib.monitoring
             for (int i = 0; i < GlobalVar.sysAreaGroups.Count; i++)
             {
                 // Only areas whose Users list contains the current user get a tab and a page.
-                if (!GlobalVar.sysAreaGroups[i].Users.Contains(GlobalVar.sysUser.UserName))
+                if (!GlobalVar.sysAreaGroups[i].Users.Split('|').Contains(GlobalVar.sysUser.UserName))
                 {
                     continue;
                 }
@@ -314,6 +314,10 @@ namespace UCLib.monitoring
 
             for (i = 0; i < GlobalVar.sysAreaGroups.Count; i++)
             {
+                // As in CreateMenuButton, only areas whose Users list contains the current user
+                // get a tab and a page.
+                if (!GlobalVar.sysAreaGroups[i].Users.Split('|').Contains(GlobalVar.sysUser.UserName))
+                    continue;
                 for (j = 0; j < menuButton.Count; j++)
                 {
                     areaName = (menuButton[j].Content as DeviceAreaData).AreaName;
@@ -329,7 +333,7 @@ namespace UCLib.monitoring
                 CreateOneMenuButtons(i);
 
                 item = new DeviceNodeClass();
-                GlobalImage.AddLabelImageData(areaName, GlobalVar.sysAreaGroups[i].ID, item);
+                GlobalImage.AddLabelImageData(GlobalVar.sysAreaGroups[i].AreaName, GlobalVar.sysAreaGroups[i].ID, item);
             }
         }
         private void DelOneMenuButton(int i)
@@ -370,9 +374,9 @@ namespace UCLib.monitoring
             for (int j = 0; j < menuButton.Count; j++)
                 menuButton[j].ContentTemplate = (System.Windows.DataTemplate)FindResource("DevMenuButtonNotSelect");
             b.ContentTemplate = (System.Windows.DataTemplate)FindResource("DevMenuButtonSelect");
-            // The page index is taken from the tab's Tag. ShowPage clamps it to the last page if
-            // it runs past the end.
-            _pageIndex = Convert.ToInt32(b.Tag);
+            // The page index is the tab's place in menuButton, which lines up with _monitorPage;
+            // Tag holds the area's index, which differs once an area has no tab.
+            _pageIndex = menuButton.IndexOf(b);
             ShowPage(_pageIndex);
             GlobalVar.SetCurrAreaName(((DeviceAreaData)b.Content).AreaName);
         }
@@ -1138,7 +1142,8 @@ namespace UCLib.monitoring
                 if (GlobalVar.gUpdateWindows)
                 {
                     GlobalVar.gUpdateWindows = false;
-                    ShowPage(_pageIndex);
+                    // The page control belongs to the UI thread.
+                    Dispatcher.Invoke(new Action(() => ShowPage(_pageIndex)));
                 }
                 if (!GlobalVar.IsSystemAlarmVoice)
                 {
