@@ -48,15 +48,15 @@ namespace MyLib2018
 
             }
 
-            sPort.PortName = portName;
-            sPort.BaudRate = serialPortBaud;
-            sPort.DataBits = GetDataBit(dataBit);
-            sPort.StopBits = GetStopBit(stopBit);
-            sPort.Parity = GetParityBit(parityBit);
-            
             try
             {
-                // Returns 9 if opening fails and 0 on success. Only page 0 logs the failure.
+                // Returns 9 if the port rejects a setting (such as 9 data bits) or opening fails,
+                // and 0 on success. Only page 0 logs the failure.
+                sPort.PortName = portName;
+                sPort.BaudRate = serialPortBaud;
+                sPort.DataBits = GetDataBit(dataBit);
+                sPort.StopBits = GetStopBit(stopBit);
+                sPort.Parity = GetParityBit(parityBit);
                 if (!sPort.IsOpen) sPort.Open();
                 // RTS and DTR are raised only after a successful open.
                 sPort.RtsEnable = true;
@@ -163,39 +163,43 @@ namespace MyLib2018
                 double t = 50000 / sPort.BaudRate;
                 if (t < 20) t = 20;
                     
+                byte[] ReadBuffer;
+                int readcnt;
+                // A port closed while waiting or in the middle of a burst throws here; the thread
+                // then waits and polls again, so it goes on once the port is opened again.
                 try
                 {
                     while (sPort.BytesToRead == 0)
                     {
                         Thread.Sleep((int)t);
                     } 
+                    j = 0;
+                    // The burst is read only after BytesToRead has stayed the same for two polls
+                    // in a row. A reply that arrives in pieces is then handled as one string.
+                    do
+                    {
+                        num = len;
+                        len = sPort.BytesToRead;
+                        Thread.Sleep((int)t);
+                        if (num == len)
+                        {
+                            j++;
+                        }
+                        else
+                        {
+                            j = 0;
+                        }
+                    } while (j < 2);
+
+                    int readlen = sPort.BytesToRead;
+                    ReadBuffer = new byte[readlen];
+                    readcnt = sPort.Read(ReadBuffer, 0, readlen);
                 }
                 catch
                 {
                     Thread.Sleep(30);
                     continue;
                 }
-                j = 0;
-                // The burst is read only after BytesToRead has stayed the same for two polls in a
-                // row. A reply that arrives in pieces is then handled as one string.
-                do
-                {
-                    num = len;
-                    len = sPort.BytesToRead;
-                    Thread.Sleep((int)t);
-                    if (num == len)
-                    {
-                        j++;
-                    }
-                    else
-                    {
-                        j = 0;
-                    }
-                } while (j < 2);
-
-                int readlen = sPort.BytesToRead;
-                byte[] ReadBuffer = new byte[readlen];
-                int readcnt = sPort.Read(ReadBuffer, 0, readlen);
                 str = MyConvert.ByteArrayToString(ReadBuffer);
 
                 // Page 1 passes raw bytes to the display only while configFlag is false. While it
@@ -222,7 +226,7 @@ namespace MyLib2018
 
                         if (wr < rd)
                         {
-                            unrd = 65535 - rd + wr;
+                            unrd = 65536 - rd + wr;
                             // The write index has wrapped behind the read index. If fewer than 17
                             // bytes lie between them, no whole frame is present yet.
                             if (unrd < rd_buf.Length)
@@ -245,24 +249,24 @@ namespace MyLib2018
                         // example rd 65530 gives rd0 (65530 + 16) mod 65536 = 10. The ushort cast
                         // does the wrap.
                         rd0 = (ushort)(rd + (rd_buf.Length-1));
-                        if(!(TempRecBuf[rd0] == 0x7a))
+                        if(!(TempRecBuf[rd] == 0xaa && TempRecBuf[rd0] == 0x7a))
                         {
                             do
                             {
                                 rd++;
                                 rd0 = (ushort)(rd + (rd_buf.Length - 1));
                                 // The scan moves rd one byte at a time. It stops where the byte at
-                                // rd is 0xaa and the byte 16 places on is 0x7a, or where it
-                                // reaches wr.
+                                // rd is 0xaa and the byte 16 places on is 0x7a, or where fewer
+                                // than 17 bytes are left before wr.
                                 if (TempRecBuf[rd] == 0xaa && TempRecBuf[rd0] == 0x7a)
                                 {
                                     break;
                                 }
-                                else if (rd == wr)
+                                else if ((ushort)(wr - rd) < rd_buf.Length)
                                 {
                                     break;
                                 }
-                            } while (!(TempRecBuf[rd] == 0x7a && TempRecBuf[rd0] == 0xaa));
+                            } while (!(TempRecBuf[rd] == 0xaa && TempRecBuf[rd0] == 0x7a));
                         }
 
                         // Consumed bytes are zeroed below, so a zero at rd means no new frame
@@ -271,7 +275,9 @@ namespace MyLib2018
                         {
                             break;
                         }
-                        if (rd == wr)
+                        // A header found less than 17 bytes before wr waits there for the rest
+                        // of its frame; the bytes past wr are old ones.
+                        if ((ushort)(wr - rd) < rd_buf.Length)
                         {
                             break;
                         }

@@ -169,8 +169,92 @@ namespace MyLibTests
             Assert.Equal(f2, frames[1]);
         }
 
+        [Fact]
+        public void SetSerialPortParam_NineDataBitsGives9()
+        {
+            Assert.Equal(9, can.SetSerialPortParam(pty.A, 9600, 1, 0, 0));
+            Assert.False(can.sPort.IsOpen);
+        }
+
+        [Fact]
+        public void RecvThread_GoesOnAfterThePortIsClosedDuringABurst()
+        {
+            wire = OpenFrameMode();
+            // One byte every 5 ms keeps BytesToRead changing, so the thread is inside its burst.
+            for (int i = 0; i < 40; i++) { wire.WriteByte(0x11); wire.Flush(); Thread.Sleep(5); }
+            can.sPort.Close();
+            Thread.Sleep(300);
+            Assert.True(can.serialPortRecvThread.IsAlive);
+            Assert.Equal(0, can.SetSerialPortParam(pty.A, 9600, 0, 0, 0));
+            Feed(Frame(0));
+            Assert.Equal(new[] { Frame(0) }, frames);
+        }
+
+        [Fact]
+        public void PageType2_SkipsFalseFrameEdgesAndWaitsForASplitFrame()
+        {
+            // 0x7a with 0xaa 16 bytes on; a frame cut after its 16th byte; a noise byte whose 16th
+            // successor is a 0x7a inside the next frame.
+            byte[] f1 = Frame(0), f2 = Frame(0x20), f3 = Frame(0x6b);
+            var noise = new byte[] { 0x11, 0x7a }.Concat(Enumerable.Repeat((byte)0x11, 15));
+            Feed(noise.Concat(f1).Concat(new byte[] { 0x22, 0x22 }).Concat(f2.Take(16)).ToArray(),
+                 new byte[] { f2[16], 0x33 }.Concat(f3).ToArray());
+            Assert.Equal(new[] { f1, f2, f3 }, frames);
+        }
+
+        [Fact]
+        public void PageType2_AcrossTheRingWrap_DeliversEachFrameWhenWhole()
+        {
+            // 65518 noise bytes and frame f0 leave rd = wr = 65535 and the skipped 0x7a bytes, not
+            // zeroed, in the ring.
+            byte[] f0 = Frame(0), f1 = Frame(0x40), f2 = Frame(0x20);
+            Feed(Enumerable.Repeat((byte)0x7a, 65535 - 17).ToArray(), f0);
+            Tests.WaitFor(() => { lock (frames) return frames.Count == 1; }, "frame f0");
+            // f1 ends past the wrap; f2 comes in two parts, its header first.
+            Feed(f1);
+            Tests.WaitFor(() => { lock (frames) return frames.Count == 2; }, "frame f1 without more bytes after it");
+            Feed(Enumerable.Repeat((byte)0x11, 12).Concat(f2.Take(6)).ToArray(), f2.Skip(6).ToArray());
+            Assert.Equal(new[] { f0, f1, f2 }, frames);
+        }
+
+        readonly List<byte[]> frames = new List<byte[]>();
+
+        static byte[] Frame(int b)
+        {
+            byte[] f = new byte[17];
+            for (int i = 1; i < 16; i++) f[i] = (byte)(b + i);
+            f[0] = 0xAA;
+            f[16] = 0x7A;
+            return f;
+        }
+
+        FileStream OpenFrameMode()
+        {
+            can.pageType = 2;
+            can.ShowListenData = buf => { lock (frames) frames.Add((byte[])buf.Clone()); };
+            Assert.Equal(0, can.SetSerialPortParam(pty.A, 9600, 0, 0, 0));
+            can.StartSerialPortRecvThread();
+            return new FileStream(pty.B, FileMode.Open, FileAccess.Write, FileShare.ReadWrite, 1);
+        }
+
+        FileStream wire;
+
+        /// <summary>Writes each burst in frame mode and waits until the thread has dealt with it.</summary>
+        void Feed(params byte[][] bursts)
+        {
+            if (wire == null) wire = OpenFrameMode();
+            foreach (byte[] b in bursts)
+            {
+                wire.Write(b, 0, b.Length);
+                wire.Flush();
+                Tests.WaitFor(() => can.sPort.BytesToRead == 0, "the burst read");
+                Thread.Sleep(300);
+            }
+        }
+
         public void Dispose()
         {
+            wire?.Dispose();
             can.StopSerialPortRecvThread();
             try { can.sPort.Close(); } catch { }
             pty.Dispose();
