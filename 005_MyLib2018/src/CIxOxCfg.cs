@@ -179,7 +179,7 @@ namespace MyLib2018
                 string recMAC = strRecData.Substring(1, 17);
                 if (exeStatus == enExeStatus.RADIO)
                 {
-                    if(strRecData.Contains("OK\r\n"))
+                    if(strRecData.Contains("OK\r\n") && !strRecData.Contains("+"))
                     {
                         AskRadioAT(strRecData, recMAC, remote.Address.ToString(), aesen);
                         Thread.Sleep(10);

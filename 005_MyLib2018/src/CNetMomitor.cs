@@ -166,7 +166,8 @@ namespace MyLib2018
                 // exeStatus.
                 if (exeStatus == enExeStatus.RADIO)
                 {
-                    if (sRecData.Contains("OK\r\n"))
+                    // Name and ping-state replies also end in "OK\r\n" but carry a '+' field.
+                    if (sRecData.Contains("OK\r\n") && !sRecData.Contains("+"))
                     {
                         // An "OK" to the broadcast AT registers the device, then its name is
                         // requested; the name reply then asks for the link state.

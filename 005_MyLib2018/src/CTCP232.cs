@@ -207,9 +207,9 @@ namespace MyLib2018
                 if (exeStatus == enExeStatus.RADIO)
                 {
                     
-                    // Tested first, so a packet holding "OK\r\n" is handled as a discovery answer
-                    // whatever else it carries.
-                    if (recCmd.Contains("OK\r\n"))
+                    // A discovery answer is a bare OK; name and link-status replies also end in
+                    // "OK\r\n" but carry a '+' field and go to their own branches.
+                    if (recCmd.Contains("OK\r\n") && !recCmd.Contains("+"))
                     {
                         // Registers the device and asks for its name; the name reply then triggers
                         // the link-status query.

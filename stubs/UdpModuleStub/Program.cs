@@ -11,8 +11,8 @@
 //
 // Frames: "<targetMAC>,<pcMAC>,AT...\r\n"; target 00:00:00:00:00:00 means every module.
 // Answers "<MAC>,<pcMAC>,<body>\r\n" with body:
-//   AT -> OK;  AT+KEY=? -> +KEY:value (no OK);  AT+KEY=value -> stores it, OK;
-//   AT+TIMESW=ch,type? -> +TIMESW:<stored channel ch>;  AT+DEFAULT -> defaults back, OK;
+//   AT -> OK;  AT+KEY=? -> +KEY:value, then OK on its own line;  AT+KEY=value -> stores it, OK;
+//   AT+TIMESW=ch,type? -> +TIMESW:<stored channel ch>, then OK;  AT+DEFAULT -> defaults back, OK;
 //   AT+RST -> OK;  unknown key or bad value -> ERROR.
 //   AT+AESKEY=1,<16-char key> turns encryption on with that key, AT+AESKEY=0 turns it off.
 //   AT+TIME=yyyy/MM/dd HH:mm:ss sets the module clock; AT+TIME=? gives "date time weekday(0-6)".
@@ -156,6 +156,8 @@ namespace UdpModuleStub
             Console.WriteLine(m.Mac + " RX " + cmd);
 
             string body = Execute(m, cmd);
+            if (body.StartsWith("+"))
+                body += "\r\nOK";   // a value line is followed by the usual OK
             string reply = "<" + m.Mac + ">,<" + pcMac + ">," + body + "\r\n";
             byte[] outBytes = Encoding.UTF8.GetBytes(reply);
             if (encrypted)
