@@ -317,7 +317,7 @@ namespace MyLib2018
                         {
                             timeSwCh++;
                             Debug.WriteLine(timeSwCh.ToString());
-                            SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",1?\r\n", enExeStatus.GETTIMESWASK);
+                            SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",1?\r\n", enExeStatus.GETTIMESWASK, aesEN);
                             if (timeSwCh >= 16)
                                 readAllTimeSwFlag = 0;
                         }
@@ -327,11 +327,11 @@ namespace MyLib2018
                             if (timeSwCh > 16)
                             {
                                 timeSwCh = 1;
-                                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",3?\r\n", enExeStatus.GETTIMESW2ASK);
+                                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",3?\r\n", enExeStatus.GETTIMESW2ASK, aesEN);
                             }
                             else
                             {
-                                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",1?\r\n", enExeStatus.GETTIMESWASK);
+                                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",1?\r\n", enExeStatus.GETTIMESWASK, aesEN);
                             }
                         }
                         break;
@@ -349,7 +349,7 @@ namespace MyLib2018
                             }
                             else
                             {
-                                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",3?\r\n", enExeStatus.GETTIMESW2ASK);
+                                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",3?\r\n", enExeStatus.GETTIMESW2ASK, aesEN);
                             }
                         }
                         break;
@@ -589,9 +589,9 @@ namespace MyLib2018
         {
             timeSwCh = 1;
             if (atCmd == null)
-                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",1?\r\n", enExeStatus.GETTIMESWASK);
+                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",1?\r\n", enExeStatus.GETTIMESWASK, aesEN);
             else
-                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",3?\r\n", enExeStatus.GETTIMESW2ASK);
+                SendGetCmd(_currSelectMac, _radioIP, "AT+TIMESW=" + timeSwCh.ToString() + ",3?\r\n", enExeStatus.GETTIMESW2ASK, aesEN);
         }
 
         public static void AskRadioAT(string recCmd, string mac, string ip, bool encryptyEN = false)

@@ -189,22 +189,28 @@ namespace MyLibTests
         }
         #endregion
 
-        [Fact]
-        public void IxOxCfg_EncryptedModuleAnswersSearchAndReadOnlyWithItsKey()
+        #region CIxOxCfg
+        void WireIxOxCfgAndEncryptModule1(string key)
         {
-            const string key = "KeyOfModule00001";
             CIxOxCfg._radioIP = UdpStub.Listen;
             CIxOxCfg.ShowdgvDeviceList = Show;
             CIxOxCfg.DisplayMsg = s => { };
             CIxOxCfg.controlsEnable = f => { };
             CIxOxCfg.ResetControls = f => { };
-            var h = Holder.Wire(typeof(CIxOxCfg), "DHCP=SetGetDHCP DNSEN=SetGetDNSEN WGPARAM=SetGetWG");
             CIxOxCfg.CreateRecThread();
 
             CIxOxCfg.aesEN = false;
             CIxOxCfg._currSelectMac = UdpStub.Mac1;
             CIxOxCfg.ManualSendAtCmd("AT+AESKEY=1," + key + "\r\n");
             Tests.WaitFor(() => stub.Has(UdpStub.Mac1 + " AES ON"), "encryption on in module 1");
+        }
+
+        [Fact]
+        public void IxOxCfg_EncryptedModuleAnswersSearchAndReadOnlyWithItsKey()
+        {
+            const string key = "KeyOfModule00001";
+            var h = Holder.Wire(typeof(CIxOxCfg), "DHCP=SetGetDHCP DNSEN=SetGetDNSEN WGPARAM=SetGetWG");
+            WireIxOxCfgAndEncryptModule1(key);
 
             // Another key: only the plain module is found, and the encrypted one does not answer a read.
             CIxOxCfg.aesKey = CIxOxCfg.AesDefalutKey;
@@ -227,6 +233,23 @@ namespace MyLibTests
             Tests.WaitFor(() => h["WGPARAM"].Got != null, "the read chain's last step");
             Assert.NotNull(h["DHCP"].Got);
         }
+
+        [Fact]
+        public void IxOxCfg_ReadAllTimeSw_ReadsEveryChannelOfAnEncryptedModule()
+        {
+            const string key = "KeyOfModule00001";
+            var got = new List<string>();
+            CIxOxCfg.SetGetTimeSw = v => { lock (got) got.Add(v); return v; };
+            WireIxOxCfgAndEncryptModule1(key);
+
+            CIxOxCfg.aesKey = key;
+            CIxOxCfg.aesEN = true;
+            CIxOxCfg.readAllTimeSwFlag = 1;
+            CIxOxCfg.ReadTimeSw();
+            Tests.WaitFor(() => { lock (got) return got.Count == 16; }, "all 16 channels");
+            Assert.Equal(Enumerable.Range(1, 16).Select(ch => ch + ",0"), got);
+        }
+        #endregion
 
         public void Dispose() => stub.Dispose();
     }
