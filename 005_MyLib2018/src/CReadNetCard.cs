@@ -17,6 +17,7 @@ namespace MyLib2018
 		{
 			Debug.Print("<<====================输出网卡信息====================>>");
 			NetworkInterface[] adapters = NetworkInterface.GetAllNetworkInterfaces();//得到所有网卡
+			_nciList.Clear();
 
 			foreach (NetworkInterface adapter in adapters)
 			{
@@ -27,7 +28,7 @@ namespace MyLib2018
 				// or USB counts as physical, otherwise MediaSubType 1 is virtual and 2 is
 				// wireless.
 				string RegistryKeyPath = @"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}\" + adapter.Id + @"\Connection";
-				RegistryKey myRegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegistryKeyPath, false);
+				using RegistryKey myRegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegistryKeyPath, false);
 				// Adapters without this registry key keep no card type but are still added with
 				// their details.
 				if (myRegistryKey != null)
@@ -78,7 +79,7 @@ namespace MyLib2018
 
                 Debug.WriteLine("");
 
-				// Appends without clearing, so calling again lists each adapter twice.
+				// The list is cleared above, so calling again refreshes it.
 				_nciList.Add(nci);
 			}
 			Debug.Print("<<==================输出网卡信息结束==================>>");
@@ -96,12 +97,12 @@ namespace MyLib2018
             {
 				//获得网卡类型
                 string RegistryKeyPath = @"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}\" + adapter.Id + @"\Connection";
-                RegistryKey myRegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegistryKeyPath, false);
+                using RegistryKey myRegistryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegistryKeyPath, false);
                 if (myRegistryKey != null)
                 {
                     string fPnpInstanceID = myRegistryKey.GetValue("PnpInstanceID", "").ToString();
                     int fMediaSubType = Convert.ToInt32(myRegistryKey.GetValue("MediaSubType", 0));
-                    if (fPnpInstanceID.Length > 3 && fPnpInstanceID.Substring(0, 3) == "PCI")
+                    if ((fPnpInstanceID.Length > 3 && fPnpInstanceID.Substring(0, 3) == "PCI") || (fPnpInstanceID.Length > 3 && fPnpInstanceID.Substring(0, 3) == "USB"))
                     {
 						//得到本地网卡的IP
                         IPInterfaceProperties ipProperties = adapter.GetIPProperties();

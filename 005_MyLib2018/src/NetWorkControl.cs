@@ -25,8 +25,8 @@ namespace MyLib2018
         {
 
             string sql = "SELECT * From Win32_NetworkAdapter";
-            ManagementObjectSearcher objectsearcher = new ManagementObjectSearcher(sql);
-            ManagementObjectCollection objectcollection = objectsearcher.Get();
+            using ManagementObjectSearcher objectsearcher = new ManagementObjectSearcher(sql);
+            using ManagementObjectCollection objectcollection = objectsearcher.Get();
 
             foreach (ManagementObject mo in objectcollection)
             {
@@ -92,8 +92,8 @@ namespace MyLib2018
         public bool NetWorkState(string netWorkName)
         {
             string sql = "SELECT * From Win32_NetworkAdapter";
-            ManagementObjectSearcher objectsearcher = new ManagementObjectSearcher(sql);
-            ManagementObjectCollection objectcollection = objectsearcher.Get();
+            using ManagementObjectSearcher objectsearcher = new ManagementObjectSearcher(sql);
+            using ManagementObjectCollection objectcollection = objectsearcher.Get();
 
             // Matching is exact and case-sensitive on the adapter's display name. Each call runs a
             // fresh WMI query.
@@ -110,14 +110,16 @@ namespace MyLib2018
         public ManagementObject NetWork(string networkname)
         {
             string sql = "SELECT * From Win32_NetworkAdapter";
-            ManagementObjectSearcher objectsearcher = new ManagementObjectSearcher(sql);
-            ManagementObjectCollection objectcollection = objectsearcher.Get();
+            using ManagementObjectSearcher objectsearcher = new ManagementObjectSearcher(sql);
+            using ManagementObjectCollection objectcollection = objectsearcher.Get();
 
             // Returns the first adapter whose name matches; if several adapters share a name, the
             // others are never reached.
             foreach (ManagementObject mo in objectcollection)
                 if (mo["Name"].ToString() == networkname)
                     return mo;
+                else
+                    mo.Dispose();
             // Null when no adapter has this name. Passing that null to DisableNetWork or
             // EnableNetWork yields false.
             return null;
