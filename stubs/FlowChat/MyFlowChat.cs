@@ -1,5 +1,5 @@
 // FlowChat: a STAND-IN for the outside flowchart editor control FlowChat.UserControlDir.MyFlowChat
-// (not part of this program, not served by NuGet), written from its one caller in 007_UCLib:
+// (not part of this program, not served by NuGet), written from its one caller in UCLib:
 // UCSceneSet only creates it and places it in its WindowsFormsHost. It is an empty Windows Forms
 // control; no flowchart editing.
 namespace FlowChat.UserControlDir
