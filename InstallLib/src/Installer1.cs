@@ -82,22 +82,22 @@ namespace InstallLib
         public void CreateKey(string keyName)
         {
 
-            RegistryKey hklm = Registry.CurrentUser;
-            using RegistryKey software = hklm.CreateSubKey(@"SOFTWARE\" + keyName);
+            RegistryKey hkcu = Registry.CurrentUser;
+            using RegistryKey software = hkcu.CreateSubKey(@"SOFTWARE\" + keyName);
         }
         public void WriteRegedit(string keyName, string name, string tovalue)
         {
-            RegistryKey hklm = Registry.CurrentUser;
+            RegistryKey hkcu = Registry.CurrentUser;
             //打开键
-            using RegistryKey software = hklm.OpenSubKey(@"SOFTWARE\" + keyName, true);
+            using RegistryKey software = hkcu.OpenSubKey(@"SOFTWARE\" + keyName, true);
             //写入键值
             software.SetValue(name, tovalue);
         }
         //读取Regedit键值的value
         private static object ReadRegedit(string keyName, string name)
         {
-            RegistryKey hklm = Registry.CurrentUser;
-            using RegistryKey software = hklm.OpenSubKey(@"SOFTWARE\" + keyName, true);
+            RegistryKey hkcu = Registry.CurrentUser;
+            using RegistryKey software = hkcu.OpenSubKey(@"SOFTWARE\" + keyName, true);
             if (software == null)
             {
                 return null;
@@ -107,8 +107,8 @@ namespace InstallLib
         }
         private void DeleteAutoStartPath(string name)
         {
-            RegistryKey hklm = Registry.CurrentUser;
-            using RegistryKey autostart = hklm.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
+            RegistryKey hkcu = Registry.CurrentUser;
+            using RegistryKey autostart = hkcu.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
             try
             {
                 object value = autostart.GetValue(name);
@@ -127,10 +127,10 @@ namespace InstallLib
         /// <param name="keyName"></param>
         public void DeleteKey(string keyName)
         {
-            RegistryKey hklm = Registry.CurrentUser;
+            RegistryKey hkcu = Registry.CurrentUser;
             try
             {
-                hklm.DeleteSubKey(@"SOFTWARE\" + keyName);
+                hkcu.DeleteSubKey(@"SOFTWARE\" + keyName);
             }
             catch
             {
