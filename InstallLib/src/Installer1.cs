@@ -62,9 +62,7 @@ namespace InstallLib
         /// <param name="processPath"></param>
         private static void StartProcess(string processPath)
         {
-            Process ExternalProcess = null;
-
-            ExternalProcess = Process.Start(processPath);
+            Process ExternalProcess = Process.Start(processPath);
             Thread.Sleep(5000);
 
             ExternalProcess.Kill();
@@ -72,8 +70,7 @@ namespace InstallLib
 
         private static void StartBackgroundSoft(string processPath)
         {
-            Process ExternalProcess = null;
-            ExternalProcess = Process.Start(processPath);
+            Process.Start(processPath);
         }
         /// <summary>
         /// 创建键
@@ -102,8 +99,7 @@ namespace InstallLib
             {
                 return null;
             }
-            object value = software.GetValue(name);
-            return value;
+            return software.GetValue(name);
         }
         private void DeleteAutoStartPath(string name)
         {
@@ -172,7 +168,7 @@ namespace InstallLib
             for (int i = 0; cmd != null && i < cmd.Length; i++)
             {
                 //向CMD窗口发送输入信息
-                proc.StandardInput.WriteLine(cmd[i].ToString());
+                proc.StandardInput.WriteLine(cmd[i]);
             }
             proc.StandardInput.WriteLine("exit");//相当于输入exit，Enter
             //执行完退出
