@@ -35,8 +35,7 @@ namespace LogClass
 
         public void PrintfLog(string logType, string msg, string ex_msg = null)//写log日志内容
         {
-            DateTime t = DateTime.Now;
-            string str_time = t.ToString("HH:mm:ss.fff");
+            string str_time = DateTime.Now.ToString("HH:mm:ss.fff");
             string msgStr = "";
             // When printFlag is false, nothing is written to log4net, the debug output or the
             // display.
