@@ -245,9 +245,9 @@ namespace KP_IxOx_ConfigSoft
             using RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
             using RegistryKey rk3 = rk2.OpenSubKey(folderName, true);
             // WTRegedit stores each entry as a value of the folder key, so the values are scanned.
-            string[] subkeyNames = rk3.GetValueNames();
+            string[] valueNames = rk3.GetValueNames();
 
-            foreach (string item in subkeyNames)
+            foreach (string item in valueNames)
             {
                 // Only a value whose name matches exactly is deleted.
                 if (item == name)//名称相同的项删掉
@@ -267,14 +267,14 @@ namespace KP_IxOx_ConfigSoft
             using RegistryKey rk2 = rk1.OpenSubKey(regListPath, true);
             using RegistryKey rk3 = rk2.OpenSubKey(folderName, true);
             // The entries that WTRegedit writes are values of the folder key.
-            string[] subkeyNames = rk3.GetValueNames();
-            Console.WriteLine("读出的数组长度：" + subkeyNames.Length);
-            foreach (string keyName in subkeyNames)
+            string[] valueNames = rk3.GetValueNames();
+            Console.WriteLine("读出的数组长度：" + valueNames.Length);
+            foreach (string item in valueNames)
             {
-                Console.WriteLine("在判断函数里打印读到的键值:" + keyName);
+                Console.WriteLine("在判断函数里打印读到的键值:" + item);
                 // The loop returns at the first exact match, and false when nothing matches,
                 // including when there are no values.
-                if (keyName == name)
+                if (item == name)
                 {
                     _exit = true;
                     return _exit;
