@@ -310,7 +310,7 @@ namespace KP_IxOx_ConfigSoft
             else
                 SetGetAesEN("0");
             //IP检测
-            CIxOxCfg.SendGetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, "AT+DHCP=?\r\n", enExeStatus.IxOxOX_COMPLETE_GET, CIxOxCfg.aesEN);
+            CIxOxCfg.SendGetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, "AT+DHCP=?\r\n", enExeStatus.GETDHCPASK, CIxOxCfg.aesEN);
         }
         #endregion
 
@@ -325,7 +325,7 @@ namespace KP_IxOx_ConfigSoft
         #region 写参数
         private void btnCfg_Click(object sender, EventArgs e)
         {
-            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.IxOxOX_COMPLETE_SET, "DHCP", CIxOxCfg.SetGetDHCP, CIxOxCfg.aesEN);
+            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.SETDHCPASK, "DHCP", CIxOxCfg.SetGetDHCP, CIxOxCfg.aesEN);
         }
         #endregion
 
@@ -745,13 +745,13 @@ namespace KP_IxOx_ConfigSoft
         #region 4添加定时开关
         private void btnAddTimeSW_Click(object sender, EventArgs e)
         {
-            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.IxOxOX_COMPLETE_SET_TIME_SET_1_5, "TIMESW", CIxOxCfg.SetTimeSW, "add");
+            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.SETTIMESWASK, "TIMESW", CIxOxCfg.SetTimeSW, "add");
         }
         #endregion
         #region 5删除定时开关
         private void btnDelTimeSW_Click(object sender, EventArgs e)
         {
-            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.IxOxOX_COMPLETE_SET_TIME_SET_1_5, "TIMESW", CIxOxCfg.SetTimeSW, "del");
+            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.SETTIMESWASK, "TIMESW", CIxOxCfg.SetTimeSW, "del");
         }
         #endregion
         #region 6查询定时开关
@@ -767,19 +767,19 @@ namespace KP_IxOx_ConfigSoft
 
         void QueryTimeSw()
         {
-            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.IxOxOX_COMPLETE_GET_TIME_SET_1_5, "TIMESW", CIxOxCfg.SetTimeSW, " ");
+            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.GETTIMESWASK, "TIMESW", CIxOxCfg.SetTimeSW, " ");
         }
         #endregion
         #region 7添加定时开关
         private void btnAddTimeSW2_Click(object sender, EventArgs e)
         {
-            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.IxOxOX_COMPLETE_SET_TIME_SET_2_6, "TIMESW", CIxOxCfg.SetTimeSW2, "add");
+            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.SETTIMESW2ASK, "TIMESW", CIxOxCfg.SetTimeSW2, "add");
         }
         #endregion
         #region 8删除定时开关
         private void btnDelTimeSW2_Click(object sender, EventArgs e)
         {
-            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.IxOxOX_COMPLETE_SET_TIME_SET_2_6, "TIMESW", CIxOxCfg.SetTimeSW2, "del");
+            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.SETTIMESW2ASK, "TIMESW", CIxOxCfg.SetTimeSW2, "del");
         }
         #endregion
         #region 9查询定时开关
@@ -791,7 +791,7 @@ namespace KP_IxOx_ConfigSoft
 
         void QueryTimeSw2()
         {
-            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.IxOxOX_COMPLETE_GET_TIME_SET_2_6, "TIMESW", CIxOxCfg.SetTimeSW2, " ");
+            CIxOxCfg.SendSetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, enExeStatus.GETTIMESW2ASK, "TIMESW", CIxOxCfg.SetTimeSW2, " ");
         }
         #endregion
         #endregion
@@ -1119,14 +1119,14 @@ namespace KP_IxOx_ConfigSoft
         {
             // The restore command is sent with the current encryption flag. Only then is aesEN
             // cleared, so later commands and the 加密 column treat the device as unencrypted.
-            CIxOxCfg.SendGetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, "AT+DEFAULT\r\n", enExeStatus.CONTRLCMD_1Plus, CIxOxCfg.aesEN);
+            CIxOxCfg.SendGetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, "AT+DEFAULT\r\n", enExeStatus.DEFAULTASK, CIxOxCfg.aesEN);
             CIxOxCfg.aesEN = false;
             UpdateEncryptyEn2dgv(CIxOxCfg._currSelectIP);
         }
 
         private void btnReset_Click(object sender, EventArgs e)
         {
-            CIxOxCfg.SendGetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, "AT+RST\r\n", enExeStatus.CONTRLCMD_2Plus, CIxOxCfg.aesEN);
+            CIxOxCfg.SendGetCmd(CIxOxCfg._currSelectMac, CIxOxCfg._radioIP, "AT+RST\r\n", enExeStatus.RSTASK, CIxOxCfg.aesEN);
         }
 
         private void LinkMeMenuItem_Click(object sender, EventArgs e)
