@@ -156,7 +156,6 @@ namespace KP_IxOx_ConfigSoft
             cmbWeek.SelectedIndex = 0;
             ShowlstMsgCaption();
 
-            DateTime currTime = DateTime.Now;
             // tbDoMainName is placed over tbDIP, so switching link mode swaps the two boxes in the
             // same spot.
             tbDoMainName.Left = tbDIP.Left;
@@ -348,7 +347,6 @@ namespace KP_IxOx_ConfigSoft
         #region 显示信息
         void DisplayInfo(string msg)
         {
-            DateTime time = DateTime.Now;
             this.Invoke(new EventHandler(delegate
             {
                 lstMsg.Items.Add(msg);
@@ -968,7 +966,7 @@ namespace KP_IxOx_ConfigSoft
                 if (cmbWGFormat.SelectedIndex == 0)
                     str = cmbWGEnable.SelectedIndex.ToString() + ",0," + cmbWGType.SelectedIndex.ToString();//自适应类型写死为0；
                 else
-                    str = cmbWGEnable.SelectedIndex.ToString() + "," + cmbWGFormat.Text.ToString() + "," + cmbWGType.SelectedIndex.ToString();
+                    str = cmbWGEnable.SelectedIndex.ToString() + "," + cmbWGFormat.Text + "," + cmbWGType.SelectedIndex.ToString();
             }));
             return str;
         }
@@ -1226,8 +1224,7 @@ namespace KP_IxOx_ConfigSoft
         /// </summary>
         private void btnSendAtCmd_Click(object sender, EventArgs e)
         {
-            string atCmd = tbAtCmd.Text;
-            CIxOxCfg.ManualSendAtCmd(atCmd);
+            CIxOxCfg.ManualSendAtCmd(tbAtCmd.Text);
         }
 
         /// <summary>
