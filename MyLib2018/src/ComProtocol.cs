@@ -196,18 +196,9 @@ namespace MyLib2018
         DEFAULTASK,//执行恢复出厂
         RSTASK,//执行复位
         /// <summary>
-        /// Last state, carrying no comment; it keeps the next value after RSTASK.
+        /// Last member, carrying no comment; it keeps the next value after RSTASK.
         /// </summary>
-        MANUALSENDASK,
-        // FrmMain的命令名，与上面的状态同值
-        IxOxOX_COMPLETE_GET = GETDHCPASK,
-        IxOxOX_COMPLETE_SET = SETDHCPASK,
-        CONTRLCMD_1Plus = DEFAULTASK,
-        CONTRLCMD_2Plus = RSTASK,
-        IxOxOX_COMPLETE_GET_TIME_SET_1_5 = GETTIMESWASK,
-        IxOxOX_COMPLETE_SET_TIME_SET_1_5 = SETTIMESWASK,
-        IxOxOX_COMPLETE_GET_TIME_SET_2_6 = GETTIMESW2ASK,
-        IxOxOX_COMPLETE_SET_TIME_SET_2_6 = SETTIMESW2ASK
+        MANUALSENDASK
     }
 
     /// <summary>
