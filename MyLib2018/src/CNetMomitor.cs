@@ -299,11 +299,11 @@ namespace MyLib2018
         //查看有无items
         public static void RadioAT()
         {
-            IPEndPoint ipLocal = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
+            IPEndPoint remote = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
             exeStatus = enExeStatus.RADIO;
             string send = "<00:00:00:00:00:00>," + "<" + GetLocalMAC(csni) + ">,AT\r\n";
             byte[] sendBuff = MyConvert.StringToByteArray(send);
-            udp.Send(sendBuff, sendBuff.Length, ipLocal);
+            udp.Send(sendBuff, sendBuff.Length, remote);
         }
 
         /// <summary>
@@ -343,10 +343,10 @@ namespace MyLib2018
         //应AT指令提示OK时提前获取设备名称
         public static void GetDeviceName(string mac, string ip)
         {
-            IPEndPoint ipLocal = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
+            IPEndPoint remote = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
             string send = "<" + mac + ">," + "<" + GetLocalMAC(csni) + ">,AT+NAME=?\r\n";
             byte[] sendBuff = MyConvert.StringToByteArray(send);
-            udp.Send(sendBuff, sendBuff.Length, ipLocal);
+            udp.Send(sendBuff, sendBuff.Length, remote);
         }
         //广播应答设备名称函数
         public static void AskGetDeviceName(string recCmd, string mac)
@@ -399,12 +399,12 @@ namespace MyLib2018
         /// </summary>
         public static void SendGetCmd(string mac, string ip, string atCmd, enExeStatus stat)
         {
-            IPEndPoint ipLocal = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
+            IPEndPoint remote = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
             string send = "<" + mac + ">," + "<" + GetLocalMAC(csni) + ">," + atCmd;
             byte[] sendBuff = MyConvert.StringToByteArray(send);
             exeStatus = stat;
             if (stat != enExeStatus.RADIO) if (DisplayMsg != null) DisplayMsg.Invoke(atCmd);
-            udp.Send(sendBuff, sendBuff.Length, ipLocal);
+            udp.Send(sendBuff, sendBuff.Length, remote);
 
 
         }
@@ -430,23 +430,23 @@ namespace MyLib2018
         public static void SendSetCmd(string mac, string ip, enExeStatus stat, string atCmd, SetGetDelegate getParam)
         {
             exeStatus = stat;
-            IPEndPoint ipLocal = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
+            IPEndPoint remote = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
             string send = "<" + mac + ">," + "<" + GetLocalMAC(csni) + ">,AT+" + atCmd + "=" + getParam.Invoke(null) + "\r\n";
             byte[] sendBuff = MyConvert.StringToByteArray(send);
             // Shows the text from just before the first 'T', which is the "AT+..." part, since the
             // MAC fields are hex digits and colons only.
             DisplayMsg.Invoke(send.Substring(send.IndexOf('T') - 1, send.Length - (send.IndexOf('T') - 1)));
-            udp.Send(sendBuff, sendBuff.Length, ipLocal);
+            udp.Send(sendBuff, sendBuff.Length, remote);
         }
         //有参数设置指令----老版本
         public static void SendSetCmd(string mac, string ip, enExeStatus stat, string atCmd, SetGetDelegate getParam, string action = null)
         {
             exeStatus = stat;
-            IPEndPoint ipLocal = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
+            IPEndPoint remote = new IPEndPoint(IPAddress.Parse(_radioIP), 5000);
             string send = "<" + mac + ">," + "<" + GetLocalMAC(csni) + ">,AT+" + atCmd + "=" + getParam.Invoke(action) + "\r\n";
             byte[] sendBuff = MyConvert.StringToByteArray(send);
             DisplayMsg.Invoke(send.Substring(send.IndexOf('T') - 1, send.Length - (send.IndexOf('T') - 1)));
-            udp.Send(sendBuff, sendBuff.Length, ipLocal);
+            udp.Send(sendBuff, sendBuff.Length, remote);
         }
 
         /// <summary>
