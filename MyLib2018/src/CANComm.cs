@@ -740,9 +740,9 @@ namespace MyLib2018
                 if (sPortBaudTmpDown >= sPortBaudMin) cmb.Items.Add(baudRateList[(int)sPortBaudTmpDown].ToString());
             }
             cmb.SelectedIndex = 0;
-            // Steps forward to the entry equal to baudRateList[6], which is 9600. That value must
-            // be in the listed range or the index runs past the end.
-            while(Convert.ToInt32(cmb.Text) != baudRateList[6])
+            // Steps forward to the entry equal to baudRateList[(int)SerialPortBaud._b9600], which is
+            // 9600. That value must be in the listed range or the index runs past the end.
+            while(Convert.ToInt32(cmb.Text) != baudRateList[(int)SerialPortBaud._b9600])
             {
                 cmb.SelectedIndex ++;
             }

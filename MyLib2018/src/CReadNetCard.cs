@@ -53,7 +53,7 @@ namespace MyLib2018
 
 				//获得网卡的参数信息
                     nci.adapter.Id = adapter.Id;
-                    nci.adapter.Name = adapter.Name.ToString();
+                    nci.adapter.Name = adapter.Name;
                     nci.adapter.Description = adapter.Description;
                     nci.adapter.NetworkInterfaceType = adapter.NetworkInterfaceType.ToString();
                     nci.adapter.IsReceiveOnly = adapter.IsReceiveOnly.ToString();
@@ -72,8 +72,7 @@ namespace MyLib2018
                         {
                             Debug.WriteLine("Ip Address .......... : {" + uni.Address.ToString() + "}");
 
-                            string ipstr = uni.Address.ToString();
-                            nci.IPv4List.Add(ipstr);
+                            nci.IPv4List.Add(uni.Address.ToString());
                         }
                     }
 

@@ -207,7 +207,7 @@ namespace MyLib2018
     public enum enSoftSystemType
     {
         /// <summary>
-        /// Values are fixed explicitly, 0 to 3, so adding a member needs its own number.
+        /// Values are fixed explicitly, 0 to 4, so adding a member needs its own number.
         /// </summary>
         KPConfigSoft = 0,       // 配置
         KPTimeSWConfigSoft = 1, // 时间开关配置
