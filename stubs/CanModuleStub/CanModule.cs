@@ -1,4 +1,4 @@
-// Stand-in for the serial CAN module (a device, not part of this program) that 005's CANComm
+// Stand-in for the serial CAN module (a device, not part of this program) that MyLib2018's CANComm
 // configures with AT commands. It sits on one end of a pty pair (socat) and plays the module:
 // "+++" enters configuration mode (answers OK); there "AT+KEY=?" answers "+KEY:value\r\nOK\r\n"
 // from its settings table, "AT+KEY=value" stores the value and answers OK, AT+DEFAULT restores

@@ -1,5 +1,5 @@
 // UdpModuleStub: a STAND-IN for the networked I/O relay modules (devices, not part of this
-// program) that 005's CIxOxCfg, CTCP232 and CNetMomitor configure over UDP port 5000 with
+// program) that MyLib2018's CIxOxCfg, CTCP232 and CNetMomitor configure over UDP port 5000 with
 // AT commands. Used by runs and tests on loopback only.
 //
 // Command line:
@@ -144,15 +144,15 @@ namespace UdpModuleStub
                 frame = Encoding.UTF8.GetString(data);
 
             // "<target>,<pc>,command"
-            int a = frame.IndexOf(">,<");
-            int b = a < 0 ? -1 : frame.IndexOf(">,", a + 3);
-            if (!frame.StartsWith("<") || b < 0)
+            int targetEnd = frame.IndexOf(">,<");
+            int pcEnd = targetEnd < 0 ? -1 : frame.IndexOf(">,", targetEnd + 3);
+            if (!frame.StartsWith("<") || pcEnd < 0)
                 return;
-            string target = frame.Substring(1, a - 1).ToUpperInvariant();
+            string target = frame.Substring(1, targetEnd - 1).ToUpperInvariant();
             if (target != m.Mac && target != "00:00:00:00:00:00")
                 return;
-            string pcMac = frame.Substring(a + 3, b - a - 3);
-            string cmd = frame.Substring(b + 2).TrimEnd('\r', '\n', ' ');
+            string pcMac = frame.Substring(targetEnd + 3, pcEnd - targetEnd - 3);
+            string cmd = frame.Substring(pcEnd + 2).TrimEnd('\r', '\n', ' ');
             Console.WriteLine(m.Mac + " RX " + cmd);
 
             string body = Execute(m, cmd);
