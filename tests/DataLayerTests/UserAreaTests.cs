@@ -69,7 +69,7 @@ namespace DataLayerTests
                 Assert.True(areas.CheckAreaName(name));
                 Assert.False(areas.InsertOneArea(new SysAreaGroup { AreaName = name, Users = "" }));
                 GlobalVar.GetAreaAllData();
-                int id = ((SysParentAreaGroup)GlobalVar.sysAreaGroupKV[name]).ID;
+                int id = GlobalVar.sysAreaGroupKV[name].ID;
                 Assert.Contains("|admin", GlobalVar.sysAreaGroupKV[name].Users);
                 Assert.True(devs.InsertOneNode(new SysDeviceManage { AreaID = id, AreaName = name, NodeName = node, DevIP = "127.0.0.2", Users = "|admin" }));
 

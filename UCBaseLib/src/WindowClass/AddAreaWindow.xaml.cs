@@ -71,8 +71,8 @@ namespace UCBaseLib.WindowClass
                 SubAreaName = tbAreaName.Text.Trim(),
                 PaternAreaId = paternAreaId,
                 Users = GlobalVar.GetUsers(),
-                CreateDate = Convert.ToDateTime(createTime).ToString("yyyy-MM-dd HH:mm:ss"),
-                ModifyDate = Convert.ToDateTime(createTime).ToString("yyyy-MM-dd HH:mm:ss"),
+                CreateDate = createTime.ToString("yyyy-MM-dd HH:mm:ss"),
+                ModifyDate = createTime.ToString("yyyy-MM-dd HH:mm:ss"),
                 SysOpt = GlobalVar.sysUser.UserName,
                 Remark = tbRemark.Text.Trim()
             };
@@ -103,7 +103,7 @@ namespace UCBaseLib.WindowClass
             {
                 AreaName = tbAreaName.Text.Trim(),
                 Users = GlobalVar.GetUsers(),
-                CreateDate = Convert.ToDateTime(createTime).ToString("yyyy-MM-dd HH:mm:ss"),
+                CreateDate = createTime.ToString("yyyy-MM-dd HH:mm:ss"),
                 SysOpt = GlobalVar.sysUser.UserName,
                 Remark = tbRemark.Text.Trim()
             };

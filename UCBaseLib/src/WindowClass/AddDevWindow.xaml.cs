@@ -380,7 +380,7 @@ namespace UCBaseLib.WindowClass
             SysDeviceManage sysDeviceManage = new SysDeviceManage()
             {
                 ID = _nodeID,
-                AreaID = ((SysParentAreaGroup)GlobalVar.sysAreaGroupKV[cmbAreaName.Text.Trim()]).ID,
+                AreaID = GlobalVar.sysAreaGroupKV[cmbAreaName.Text.Trim()].ID,
                 DevIP = tbDevIP.Text.Trim(),
                 DeviceMac = tbDevMac.Text.Trim(),
                 AreaName = cmbAreaName.Text.Trim(),
@@ -701,7 +701,7 @@ namespace UCBaseLib.WindowClass
             CComboBoxView view = (CComboBoxView)cmb.SelectedItem;
             if (view == null) return;
             System.Diagnostics.Debug.Print("IgSource:" + view.IgSource.ToString());
-            System.Diagnostics.Debug.Print("FileName:" + view.FileName.ToString());
+            System.Diagnostics.Debug.Print("FileName:" + view.FileName);
         }
 
         private void CmbCloseImage_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -710,7 +710,7 @@ namespace UCBaseLib.WindowClass
             CComboBoxView view = (CComboBoxView)cmb.SelectedItem;
             if (view == null) return;
             System.Diagnostics.Debug.Print("IgSource:" + view.IgSource.ToString());
-            System.Diagnostics.Debug.Print("FileName:" + view.FileName.ToString());
+            System.Diagnostics.Debug.Print("FileName:" + view.FileName);
         }
 
         private void CmbOffImage_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -719,7 +719,7 @@ namespace UCBaseLib.WindowClass
             CComboBoxView view = (CComboBoxView)cmb.SelectedItem;
             if (view == null) return;
             System.Diagnostics.Debug.Print("IgSource:" + view.IgSource.ToString());
-            System.Diagnostics.Debug.Print("FileName:" + view.FileName.ToString());
+            System.Diagnostics.Debug.Print("FileName:" + view.FileName);
         }
 
         private void CmbOtherImage_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -728,7 +728,7 @@ namespace UCBaseLib.WindowClass
             CComboBoxView view = (CComboBoxView)cmb.SelectedItem;
             if (view == null) return;
             System.Diagnostics.Debug.Print("IgSource:" + view.IgSource.ToString());
-            System.Diagnostics.Debug.Print("FileName:" + view.FileName.ToString());
+            System.Diagnostics.Debug.Print("FileName:" + view.FileName);
         }
 
         /// <summary>
@@ -923,7 +923,7 @@ namespace UCBaseLib.WindowClass
 
             if (sysAreaGroupList.Count == 0) return;
 
-            var areaId = ((SysParentAreaGroup)sysAreaGroupList[0]).ID;
+            var areaId = sysAreaGroupList[0].ID;
 
             SysSubAreaGroupCtl subAreaGroupCtl = new SysSubAreaGroupCtl();
             var subAreaList = subAreaGroupCtl.QueryList(" PaternAreaId=" + areaId.ToString() + " ");

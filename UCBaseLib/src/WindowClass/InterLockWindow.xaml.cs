@@ -483,7 +483,7 @@ namespace UCBaseLib.WindowClass
             doubleClick = true;
 
             cmbActionMode.SelectedIndex = (int)interLocks[selectedIndex].ActionMode;
-            cmbFlowControl.SelectedIndex = (int)interLocks[selectedIndex].FlowControl;
+            cmbFlowControl.SelectedIndex = interLocks[selectedIndex].FlowControl;
             // The area must be set before the output text, because an area change fires
             // SelectionChanged, which clears and refills cmbCorrOutput.
             UpdateCmbSelectedArea(interLocks[selectedIndex].NodeName2);
