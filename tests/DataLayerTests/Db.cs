@@ -18,8 +18,7 @@ namespace DataLayerTests
 
         public static int MaxId(string table)
         {
-            var rows = CMysqlHelper.Query<IdRow>("select ifnull(max(ID),0) as ID from " + table);
-            return rows.Single().ID;
+            return CMysqlHelper.Query<IdRow>("select ifnull(max(ID),0) as ID from " + table).Single().ID;
         }
     }
 

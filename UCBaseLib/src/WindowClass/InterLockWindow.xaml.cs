@@ -125,8 +125,7 @@ namespace UCBaseLib.WindowClass
             // as it is.
             var list = sdms.Where(o => o.NodeName == nodeName).ToList();
             if (list.Count == 0) return;
-            var areaName = list[0].AreaName;
-            cmbSelectedArea.Text = areaName;
+            cmbSelectedArea.Text = list[0].AreaName;
         }
 
         void InitCmbCorrOutput()
@@ -367,7 +366,7 @@ namespace UCBaseLib.WindowClass
             ctlStr += " ,DlyTime=100000 ";
 
             // The assembled SET-list text is passed to the stored procedure as its argument.
-            int res = ctrCtl.ExePro("pro_InsertSysCmdControl", ctlStr);
+            ctrCtl.ExePro("pro_InsertSysCmdControl", ctlStr);
         }
         /// <summary>
         /// 获取数据对象

@@ -152,8 +152,6 @@ namespace UCBaseLib.WindowClass
 
         private void CmbuserName_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            ComboBox comboBox = sender as ComboBox;
-
             if (recordUserName != "" && userNames[cmbuserName.SelectedIndex] == recordUserName)
             {
                 

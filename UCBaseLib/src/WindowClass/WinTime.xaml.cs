@@ -293,10 +293,8 @@ namespace UCBaseLib.WindowClass
         //获取时间值,如"10:20:30"
         string GetTimeString(int num)
         {
-            string result = string.Empty;
             if (num >= times.Length) return "00:00:00";
-            result = times[num].Hour.ToString() + ":" + times[num].Minute.ToString() + ":" + times[num].Sec.ToString();
-            return result;
+            return times[num].Hour.ToString() + ":" + times[num].Minute.ToString() + ":" + times[num].Sec.ToString();
         }
         //保存
         private void BtnSave_Click(object sender, System.Windows.RoutedEventArgs e)
