@@ -6,6 +6,7 @@ using System.Linq;
 using DBLib;
 using DCL.DBTableCtl;
 using DeviceInfoLib.DBTable;
+using DeviceInfoLib.DBTableExt;
 using DeviceInfoLib.DirEnum;
 
 namespace DCL
@@ -46,7 +47,7 @@ namespace DCL
         public static void GetSysParam()
         {
             sysParam = new SysParamCtl().GetSysParam() ?? new SysParam();
-            IsSystemAlarmVoice = sysParam.IsSystemAlarmVoice != 0;
+            IsSystemAlarmVoice = sysParam.IsSystemAlarmVoice != (int)AlarmStateInt.SystemSound_unVar;
         }
 
         static void GetSysUsers()

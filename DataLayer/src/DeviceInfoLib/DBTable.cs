@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Controls;
+using DeviceInfoLib.DBTableExt;
 using DeviceInfoLib.DirEnum;
 using DeviceInfoLib.DirInfo;
 
@@ -179,7 +180,7 @@ namespace DeviceInfoLib.DBTable
         public string LLVImage { get; set; }
         public int RTValue { get; set; }
         public byte IsOnline { get; set; }
-        public string IsOnlineStr { get { return IsOnline == 1 ? "在线" : "离线"; } }
+        public string IsOnlineStr { get { return IsOnline == (byte)OnlineTypeEnum.Online ? "在线" : "离线"; } }
         public string OnlineDate { get; set; }
     }
 

@@ -5,6 +5,8 @@ using System.Windows.Controls;
 using System.Windows.Media.Imaging;
 using DCL;
 using DeviceInfoLib.DBTable;
+using DeviceInfoLib.DBTableExt;
+using DeviceInfoLib.DirEnum;
 using UCBaseLib.WindowClass;
 
 namespace UCBaseLib.UCImage
@@ -53,8 +55,8 @@ namespace UCBaseLib.UCImage
         /// </summary>
         static string GetImageName(SysDeviceManage dev)
         {
-            if (dev.IsOnline == 0) return dev.NodeOffImage;
-            if (dev.NodeType < 2) return dev.RTValue == 0 ? dev.OpenImage : dev.CloseImage;
+            if (dev.IsOnline == (byte)OnlineTypeEnum.Offline) return dev.NodeOffImage;
+            if (dev.NodeType < (int)EDeviceType.传感器) return dev.RTValue == 0 ? dev.OpenImage : dev.CloseImage;
             if (dev.RTValue > dev.HightLimitValue) return dev.HLVImage;
             if (dev.RTValue < dev.LowLimitValue) return dev.LLVImage;
             return dev.NormalImage;

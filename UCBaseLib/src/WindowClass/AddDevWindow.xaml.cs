@@ -413,7 +413,7 @@ namespace UCBaseLib.WindowClass
             {
                 // Types 2 and 3 are the analog ones; they store four images with the same meaning
                 // as in ModifyDevIntiParam.
-                if (cmbCHType.SelectedIndex == 3 || cmbCHType.SelectedIndex == 2)
+                if (cmbCHType.SelectedIndex == (int)EDeviceType.仪表 || cmbCHType.SelectedIndex == (int)EDeviceType.传感器)
                 {
                     CComboBoxView view;
 
