@@ -465,7 +465,7 @@ namespace UCBaseLib.WindowClass
             InitCmbCorrOutput();
         }
 
-        private void DgTime_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void DgInterLock_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             var dataGrid = sender as DataGrid;
 

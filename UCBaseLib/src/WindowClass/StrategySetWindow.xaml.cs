@@ -297,7 +297,7 @@ namespace UCBaseLib.WindowClass
         /// below. If the range is unchanged, no event fires and the lists are searched as they
         /// stand.
         /// </summary>
-        private void DgTime_MouseDoubleClick(object sender, MouseButtonEventArgs e)
+        private void DgStrategy_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             DataGrid b = sender as DataGrid;
             if (b.SelectedIndex < 0) return;
