@@ -10,6 +10,7 @@ namespace UCLib.DataBase
     using System.Windows.Controls;
     using System.Windows.Documents;
     using DeviceInfoLib.DBTable;
+    using DeviceInfoLib.DirEnum;
     using DeviceInfoLib.DirInfo;
     using DCL.DBTableCtl;
     using ConfigHelp;
@@ -583,15 +584,15 @@ namespace UCLib.DataBase
                     // The object column depends on TriggerRange: 0 is a node name, 1 is a device
                     // IP, 2 is an area name, and any other value gets the fixed text. The import
                     // reads the column back by the same codes.
-                    if (item.TriggerRange == 0)
+                    if (item.TriggerRange == (int)ETriggerRange.TriggerOutpuDev)
                     {
                         row1.Add(item.ObjectNodeName);
                     }
-                    else if (item.TriggerRange == 1)
+                    else if (item.TriggerRange == (int)ETriggerRange.TriggerOutpuDevByIP)
                     {
                         row1.Add(item.ObjectDeviceIP);
                     }
-                    else if (item.TriggerRange == 2)
+                    else if (item.TriggerRange == (int)ETriggerRange.TriggerOutpuDevByRealArea)
                     {
                         row1.Add(item.ObjectAreaName);
                     }
@@ -704,7 +705,7 @@ namespace UCLib.DataBase
                     sys.SourceNodeName= row[i++].ToString();
                     sys.TriggerRange = OtherConvert.GetTriggerRange(row[i++].ToString());
                     sys.TriggerAction = OtherConvert.GetTriggerAction(row[i++].ToString());
-                    if (sys.TriggerRange == 0)//触发指定输出节点
+                    if (sys.TriggerRange == (int)ETriggerRange.TriggerOutpuDev)//触发指定输出节点
                     {
                         sys.ObjectNodeID = OtherConvert.GetNodeID(listDevice, row[i].ToString());
                         if (sys.ObjectNodeID == 0)
@@ -714,11 +715,11 @@ namespace UCLib.DataBase
                         }
                         sys.ObjectNodeName = row[i++].ToString(); 
                     }
-                    else if (sys.TriggerRange == 1)//触发指定IP的所有输出
+                    else if (sys.TriggerRange == (int)ETriggerRange.TriggerOutpuDevByIP)//触发指定IP的所有输出
                     {
                         sys.ObjectDeviceIP = row[i++].ToString(); 
                     }
-                    else if (sys.TriggerRange == 2) //触发指定区域的所有输出
+                    else if (sys.TriggerRange == (int)ETriggerRange.TriggerOutpuDevByRealArea) //触发指定区域的所有输出
                     {
                         string ss = row[i++].ToString(); 
                         // If no area matches, ObjectAreaID and ObjectAreaName keep their defaults
