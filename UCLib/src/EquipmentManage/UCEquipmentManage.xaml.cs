@@ -123,11 +123,11 @@ namespace UCLib.EquipmentManage
         private void ShowDiDoInfo(DeviceManage dm)
         {
             if (dm == null) return;
-            if ((byte)GlobalVar.sysParam.PublicNetwork == 0) selectedIp = dm.DevIp;
+            if (GlobalVar.sysParam.PublicNetwork == 0) selectedIp = dm.DevIp;
             else selectedMac = dm.MacStr;
             SysDeviceManageCtl ctl = new SysDeviceManageCtl();
             List<SysDeviceManage> devices = null;
-            if ((byte)GlobalVar.sysParam.PublicNetwork == 0)
+            if (GlobalVar.sysParam.PublicNetwork == 0)
             {
                 devices = ctl.QueryDataList(GlobalVar.GetUsersFilter(true) + " DevIP='" + EscapeSql(dm.DevIp) + "' ");
             }
@@ -230,7 +230,7 @@ namespace UCLib.EquipmentManage
             string userName = cmbUserNames.Text;
             SysDeviceManageCtl ctl = new SysDeviceManageCtl();
             List<SysDeviceManage> devices = null;
-            if ((byte)GlobalVar.sysParam.PublicNetwork == 0)
+            if (GlobalVar.sysParam.PublicNetwork == 0)
             {
                 devices = ctl.QueryDataList(" DevIP='" + EscapeSql(selectedIp) + "' ");
             }
