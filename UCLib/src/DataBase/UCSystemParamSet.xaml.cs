@@ -345,13 +345,13 @@ namespace UCLib.DataBase
         {
             string errInfo="";
             WinText win = null;
-            OpenFileDialog saveFile = new OpenFileDialog();
-            saveFile.Title = "请选择文件";
-            saveFile.Filter = "所有文件(*xls*)|*.xls*";
+            OpenFileDialog fileDialog = new OpenFileDialog();
+            fileDialog.Title = "请选择文件";
+            fileDialog.Filter = "所有文件(*xls*)|*.xls*";
 
-            if (saveFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            if (fileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 return;
-            string filePath = saveFile.FileName;
+            string filePath = fileDialog.FileName;
             // Only file names containing "DevData" are accepted. This matches the default name the
             // export offers.
             if (!filePath.Contains("DevData"))
@@ -360,12 +360,12 @@ namespace UCLib.DataBase
                 return;
             }
             #region 导入处理函数
-            bool isCluFile = false;
+            bool isUpdatePrevData = false;
             // Answering Yes means a matching existing device is updated. Answering No means each
             // duplicate row is reported and skipped.
             MessageBoxResult result = System.Windows.MessageBox.Show("是否覆盖以前的数据？", "提示：", MessageBoxButton.YesNo);
             if (result == MessageBoxResult.Yes)
-                isCluFile = true;
+                isUpdatePrevData = true;
 
             bool isCreatePartition=false;
             result = System.Windows.MessageBox.Show("是否创建不存在的分区？", "提示：", MessageBoxButton.YesNo);
@@ -460,7 +460,7 @@ namespace UCLib.DataBase
                     }
                     else
                         tempSysDeviceManage = sysDeviceManageCtl.NetDeviceIsExistsExt2Mac(sysDeviceManage.DeviceMac, sysDeviceManage.NodeCH, sysDeviceManage.NodeType);                     
-                    if (isCluFile)
+                    if (isUpdatePrevData)
                     {
                         if (tempSysDeviceManage != null)
                         {
@@ -641,13 +641,13 @@ namespace UCLib.DataBase
         {
             string errInfo = "";
             WinText win = null;
-            OpenFileDialog saveFile = new OpenFileDialog();
-            saveFile.Title = "请选择文件";
-            saveFile.Filter = "所有文件(*xls*)|*.xls*";
+            OpenFileDialog fileDialog = new OpenFileDialog();
+            fileDialog.Title = "请选择文件";
+            fileDialog.Filter = "所有文件(*xls*)|*.xls*";
 
-            if (saveFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            if (fileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 return;
-            string filePath = saveFile.FileName;
+            string filePath = fileDialog.FileName;
             if (!filePath.Contains("StrategyData"))
             {
                 System.Windows.MessageBox.Show("请选择策略数据文件，文件名，前缀固定为 StrategyData");
@@ -869,13 +869,13 @@ namespace UCLib.DataBase
         private void BtnImportTimeInfo_Click(object sender, RoutedEventArgs e)
         {
             WinText win = null;
-            OpenFileDialog saveFile = new OpenFileDialog();
-            saveFile.Title = "请选择文件";
-            saveFile.Filter = "所有文件(*xls*)|*.xls*";
+            OpenFileDialog fileDialog = new OpenFileDialog();
+            fileDialog.Title = "请选择文件";
+            fileDialog.Filter = "所有文件(*xls*)|*.xls*";
 
-            if (saveFile.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+            if (fileDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
                 return;
-            string filePath = saveFile.FileName;
+            string filePath = fileDialog.FileName;
             if (!filePath.Contains("DevTimeInfo"))
             {
                 System.Windows.MessageBox.Show("请选择定时信息文件，文件名，前缀固定为 DevTimeInfo");

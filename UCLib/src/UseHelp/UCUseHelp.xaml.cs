@@ -125,8 +125,8 @@ namespace UCLib.UseHelp
             }
             catch 
             {
-                string configsoft = AppDomain.CurrentDomain.BaseDirectory + "updatesoft";
-                MessageBox.Show("升级软件路径：" + configsoft);
+                string updatesoft = AppDomain.CurrentDomain.BaseDirectory + "updatesoft";
+                MessageBox.Show("升级软件路径：" + updatesoft);
             }
 
         }

@@ -1150,8 +1150,8 @@ namespace UCLib.monitoring
                     bec.ButtonEnable = false;
                     continue;
                 }
-                var listAlarvory = sysAlarmVoiceCtl.QueryList();
-                var listAlarm = listAlarvory.Where(o => o.IsEnabled == 1).ToList();
+                var listAlarmVoice = sysAlarmVoiceCtl.QueryList();
+                var listAlarm = listAlarmVoice.Where(o => o.IsEnabled == 1).ToList();
                 if (listAlarm.Count == 0)
                 {
                     bec.ButtonEnable = false;
