@@ -89,8 +89,7 @@ namespace UCLib.DataBase
                     System.Windows.Forms.MessageBox.Show("数据库备份成功！", "提示");
                     //执行数据库日志
                     SysParamCtl ctl = new SysParamCtl();
-                    DateTime time = DateTime.Now;
-                    ctl.UpdateDbBackupTime(time.ToString("yyyy-MM-dd HH:mm:ss"));
+                    ctl.UpdateDbBackupTime(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 }
 
             }

@@ -441,8 +441,7 @@ namespace UCLib.DataBase
                     sysDeviceManage.OpenImage = row[6].ToString();
                     sysDeviceManage.CloseImage = row[7].ToString();
                     sysDeviceManage.NodeOffImage = row[8].ToString();
-                    DateTime time = DateTime.Now;
-                    sysDeviceManage.CreateDate = time.ToString("yyyy-MM-dd HH:mm:ss");
+                    sysDeviceManage.CreateDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     sysDeviceManage.SysOpt = GlobalVar.sysUser.UserName;
                     sysDeviceManage.Users = GlobalVar.GetUsers();
 
@@ -949,8 +948,7 @@ namespace UCLib.DataBase
                     sysTimeTrigger.DOState4Str = GlobalVar.GetTimerStatuValStr(row[i++].ToString());
                     sysTimeTrigger.DOTime5 = row[i++].ToString();
                     sysTimeTrigger.DOState5Str = GlobalVar.GetTimerStatuValStr(row[i++].ToString());
-                    DateTime time = DateTime.Now;
-                    sysTimeTrigger.CreateDate = time.ToString("yyyy-MM-dd HH:mm:ss");
+                    sysTimeTrigger.CreateDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     sysTimeTrigger.SysOpt = GlobalVar.sysUser.UserName; 
                     // The duplicate check compares WorkMode and the DOState values, while this row
                     // assigned WorkModeStr and the DOState…Str texts. The comparison therefore

@@ -615,8 +615,7 @@ namespace UCLib.monitoring
                     sys.OpenImage = row[6].ToString();
                     sys.CloseImage = row[7].ToString();
                     sys.NodeOffImage = row[8].ToString();
-                    DateTime now = DateTime.Now;
-                    sys.CreateDate = now.ToString("yyyy-MM-dd HH:mm:ss");
+                    sys.CreateDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     sys.SysOpt = GlobalVar.sysUser.UserName;
                     bool isUpdate = false;
                     SysDeviceManage sysFinded = null;
@@ -874,8 +873,7 @@ namespace UCLib.monitoring
                     stt.DOState4Str = row[index++].ToString();
                     stt.DOTime5 = row[index++].ToString();
                     stt.DOState5Str = row[index++].ToString();
-                    DateTime now = DateTime.Now;
-                    stt.CreateDate = now.ToString("yyyy-MM-dd HH:mm:ss");
+                    stt.CreateDate = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                     stt.SysOpt = GlobalVar.sysUser.UserName;
 
                     var listTime = sysTimeTriggerCtl.QueryList(" DevID=" + stt.DevID.ToString() + " ");
