@@ -70,8 +70,8 @@ namespace UCLib.RegionalManage
         /// </summary>
         private void GetUsers()
         {
-            DCL.DBTableCtl.SysUserCtl diCtl = new DCL.DBTableCtl.SysUserCtl();
-            List<DeviceInfoLib.DBTable.SysUser> sus1 = diCtl.QueryDataList();
+            DCL.DBTableCtl.SysUserCtl userCtl = new DCL.DBTableCtl.SysUserCtl();
+            List<DeviceInfoLib.DBTable.SysUser> sus1 = userCtl.QueryDataList();
             List<DeviceInfoLib.DBTable.SysUser> sus = sus1.Where(o => o.PermissionLevelStr != "超级管理员").ToList();
             if (cmbUsersName.Items.Count > 0)
                 cmbUsersName.Items.Clear();
