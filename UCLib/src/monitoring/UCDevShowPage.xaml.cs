@@ -332,7 +332,7 @@ namespace UCLib.monitoring
                 return;
             // The command targets the whole current area through GetAreaId. Jog on and jog off
             // below use the same call with different arguments.
-            DCL.GlobalVar.AddGlobalControlCmd(ECtrlType.E_CTRL_TYPE_DEV, 0, "", GetAreaId(), (int)EControlObject.DefaultAction, 100000);
+            DCL.GlobalVar.AddGlobalControlCmd(ECtrlType.ctRealArea, 0, "", GetAreaId(), (int)EControlObject.DefaultAction, 100000);
 
         }
 
@@ -353,7 +353,7 @@ namespace UCLib.monitoring
             if (dr != MessageBoxResult.Yes)
                 return;
 
-            DCL.GlobalVar.AddGlobalControlCmd(ECtrlType.E_CTRL_TYPE_DEV, 0, "", GetAreaId(), (int)EControlObject.PointOpen, 100000);
+            DCL.GlobalVar.AddGlobalControlCmd(ECtrlType.ctRealArea, 0, "", GetAreaId(), (int)EControlObject.PointOpen, 100000);
         }
 
         private void BtnDotClose_Click(object sender, RoutedEventArgs e)
@@ -362,7 +362,7 @@ namespace UCLib.monitoring
             if (dr != MessageBoxResult.Yes)
                 return;
 
-            DCL.GlobalVar.AddGlobalControlCmd(ECtrlType.E_CTRL_TYPE_DEV, 1, "", GetAreaId(), (int)EControlObject.PointClose, 100000);
+            DCL.GlobalVar.AddGlobalControlCmd(ECtrlType.ctRealArea, 1, "", GetAreaId(), (int)EControlObject.PointClose, 100000);
         }
 
         private void BtnAddDev_Click(object sender, RoutedEventArgs e)
