@@ -29,7 +29,7 @@ namespace DataLayerTests
                 Assert.True(GlobalVar.AllOutputClose());
                 Assert.True(GlobalVar.CurrAreaAllOutputClose());
                 // UCDevShowPage.BtnDotClose：当前分区所有输出
-                Assert.True(GlobalVar.AddGlobalControlCmd(ECtrlType.E_CTRL_TYPE_DEV, 1, "", areaId, (int)EControlObject.PointClose, 100000));
+                Assert.True(GlobalVar.AddGlobalControlCmd(ECtrlType.ctRealArea, 1, "", areaId, (int)EControlObject.PointClose, 100000));
 
                 var rows = CmdRow.After(before);
                 Assert.Equal(4, rows.Count);

@@ -35,7 +35,6 @@ namespace DeviceInfoLib.DirEnum
     {
         ctSystem = 1,
         ctRealArea = 2,
-        E_CTRL_TYPE_DEV = ctRealArea,   //UCDevShowPage 的分区按钮
     }
 
     /// <summary>控制指令的动作（SysCmdControl.CtrlObject）；0 为按 CHVal 置吸合/断开</summary>
